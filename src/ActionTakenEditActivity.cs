@@ -13,14 +13,12 @@ using Android.Support.V4.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using CyvoNor.ViewModel;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using System.Json;
 using System.Security.Cryptography.X509Certificates;
 using CyvoNor.Adapter;
-using Microsoft.AppCenter.Crashes;
 using Android.Support.Design.Widget;
 
 namespace CyvoNor

@@ -9,7 +9,6 @@ using Android.Support.Design.Widget;
 using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
-using Microsoft.AppCenter.Analytics;
 using Newtonsoft.Json;
 using CyvoNor.Helpers;
 using CyvoNor.ViewModel;

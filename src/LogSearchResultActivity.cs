@@ -16,13 +16,9 @@ using Android.Content;
 using Android.Support.V7.Widget;
 
 using CyvoNor.Adapter;
-using CyvoNor.Extension;
 using CyvoNor.ViewModel;
 using Android.Support.V4.Widget;
 
-using Microsoft.AppCenter.Analytics;
-using Microsoft.AppCenter;
-using Microsoft.AppCenter.Crashes;
 using Android.Support.V4.App;
 using CyvoNor.Helpers;
 using System.Net.Http;

@@ -1,7 +1,6 @@
 using System;
 using Android.App;
 using Android.OS;
-using Android.Text;
 using Android.Util;
 using Android.Views;
 using Android.Widget;

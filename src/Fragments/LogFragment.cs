@@ -13,8 +13,6 @@ using System.Net.Http;
 using System.Collections.Generic;
 using Android.Content;
 using CyvoNor.Helpers;
-using Android.Telephony;
-using Android.Net.Wifi;
 using System.Linq;
 using CyvoNor.Adapter;
 using System.Net;

@@ -5,7 +5,6 @@ using Android.Support.V7.Widget;
 using Android.Views;
 using Android.Widget;
 using System;
-using Android.Webkit;
 using System.IO;
 using System.Collections.Generic;
 using Newtonsoft.Json;
