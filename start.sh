@@ -4,6 +4,9 @@
 set -euo pipefail
 cd "$(dirname "$0")"
 PORT="${PORT:-5080}"
+if [ ! -f /usr/lib/mono/4.5/System.Json.dll ]; then
+  apt-get update >&2 && apt-get install -y libmono-system-json4.0-cil >&2
+fi
 dotnet build stubs/Backend -v q -nologo -clp:NoSummary >&2
 dotnet build stubs/Device -v q -nologo -clp:NoSummary >&2
 dotnet stubs/Backend/bin/Debug/net10.0/Backend.dll --urls "http://127.0.0.1:$PORT" >&2 &

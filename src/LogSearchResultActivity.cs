@@ -126,6 +126,11 @@ namespace CyvoNor
                     JenisLog = data.JenisLog,
                 };
 
+                if (a.SearchBy == "Request By")
+                {
+                    a.Keyword = CryptorHelper.Encrypt(a.Keyword, CryptorHelper.key, true);
+                }
+
                 var content = new StringContent(JsonConvert.SerializeObject(a), System.Text.Encoding.UTF8, "application/json");
 
                 string endpoint = "http://logservice.example/api/Log/GetSearchMaxLogPage";
