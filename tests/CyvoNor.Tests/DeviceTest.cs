@@ -1,11 +1,14 @@
 extern alias backend;
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using System.Net;
 using System.Net.Http;
 using Android.Content;
 using Android.Stub;
+using Android.Support.V7.Widget;
 using Android.Views;
+using Android.Widget;
 using Xunit;
 using Store = backend::Backend.Store;
 
@@ -67,6 +70,15 @@ namespace CyvoNor.Tests
         }
 
         protected T View<T>(string id) where T : View => device.Find<T>(id);
+
+        /// <summary>The text of view <paramref name="id"/> (a Resource.Id) in each row of a list.</summary>
+        protected List<string> Column(string list, int id)
+        {
+            var rows = View<RecyclerView>(list);
+            return Enumerable.Range(0, rows.ChildCount).Select(i => rows.GetChildAt(i).FindViewById<TextView>(id).Text).ToList();
+        }
+
+        protected static AppPreferences Preferences => new AppPreferences(Android.App.Application.Context);
 
         public void Dispose() => device.Stop();
     }
