@@ -284,7 +284,7 @@ namespace CyvoNor.Fragments
 
                         mLogData.Clear();
                         page = 1;
-                        mLogData.AddRange(AddUserLogData());
+                        Work_DoWork(null, null);
                         mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
 
                         if (!mLogData.Any())
