@@ -213,6 +213,7 @@ namespace CyvoNor
                 }
 
                 StartActivity(activity2);
+                return;
             }
 
             if (mLogData[position].StatusName == "UnCompleted")

@@ -242,6 +242,7 @@ namespace CyvoNor.Fragments
                         myIntent.PutExtra("IsRated", false);
                     }
                     StartActivity(myIntent);
+                    return;
                 }
 
                 if (mLogData[position].StatusName == "UnCompleted")
