@@ -46,6 +46,7 @@ namespace CyvoNor.Tests
         [Fact]
         public void EditOpensTheScreenTheStatusNames()
         {
+            Backend.FindComplaint("LOG-0006").StatusApproval = "Approved";
             LogIn("operator2@cyvonor.example", "opr222");
             Do("nav nav_log");
             Assert.Contains("== FollowUpActivity", Do("tap myLogRecyclerView 0 btnEdit"));
