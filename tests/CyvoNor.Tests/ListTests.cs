@@ -43,6 +43,44 @@ namespace CyvoNor.Tests
             Assert.Equal(10, Column("myLogRecyclerView", Resource.Id.LogComplainID).Count);
         }
 
+        // The lines of row N in the printed list.
+        static string Row(string screen, int n)
+        {
+            int start = screen.IndexOf($"[{n}]\n"), end = screen.IndexOf($"[{n + 1}]\n", start);
+            return screen.Substring(start, (end < 0 ? screen.Length : end) - start);
+        }
+
+        [Fact]
+        public void ReporterRowsShowEditIconSlaAndCallByStatusAndPhone()
+        {
+            LogIn("reporter@cyvonor.example", "rep123");
+            string screen = Do("nav nav_log");
+            var ids = Column("myLogRecyclerView", Resource.Id.LogComplainID);
+            string inProgress = Row(screen, ids.IndexOf("LOG-0011")), noPhone = Row(screen, ids.IndexOf("LOG-0014")), completed = Row(screen, ids.IndexOf("LOG-0005"));
+            Assert.Contains("#btnEdit image: edit_berwarna", inProgress);
+            Assert.Contains("#btnResetSLA\n", inProgress);
+            Assert.Contains("#btnResumeSLA [gone]", inProgress);
+            Assert.Contains("#btnCall\n", inProgress);
+            Assert.Contains("#btnCall [gone]", noPhone);
+            Assert.Contains("#btnEdit image: edit_abu", completed);
+            Assert.Contains("#RequestByLayout [gone]", completed);
+        }
+
+        [Fact]
+        public void FirstOperatorGroupRowsHideDeleteAndSlaAndColourCompletedEdits()
+        {
+            LogIn("operator1@cyvonor.example", "opr111");
+            string screen = Do("nav nav_log");
+            var ids = Column("myLogRecyclerView", Resource.Id.LogComplainID);
+            string inProgress = Row(screen, ids.IndexOf("LOG-0011"));
+            Assert.Contains("#txtDelete [gone]", inProgress);
+            Assert.Contains("#btnResetSLA [gone]", inProgress);
+            Assert.Contains("#btnResumeSLA [gone]", inProgress);
+            Assert.Contains("#btnEdit image: edit_abu", inProgress);
+            screen = Do("scroll myLogRecyclerView");
+            Assert.Contains("#btnEdit image: edit_berwarna", Row(screen, Column("myLogRecyclerView", Resource.Id.LogComplainID).IndexOf("LOG-0005")));
+        }
+
         [Fact]
         public void EditOpensTheScreenTheStatusNames()
         {
