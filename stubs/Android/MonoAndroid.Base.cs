@@ -110,8 +110,6 @@ namespace Android.Content
 
         public Intent PutExtra(string name, string value) { (extras ??= new Android.OS.Bundle()).PutString(name, value); return this; }
         public Intent PutExtra(string name, bool value) { (extras ??= new Android.OS.Bundle()).PutBoolean(name, value); return this; }
-        public string GetStringExtra(string name) => extras?.GetString(name);
-        public bool GetBooleanExtra(string name, bool defaultValue) => extras?.GetBoolean(name, defaultValue) ?? defaultValue;
     }
 
     public class DialogClickEventArgs : EventArgs

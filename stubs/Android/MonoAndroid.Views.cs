@@ -193,7 +193,6 @@ namespace Android.Widget
 
     public class Scroller : Java.Lang.Object
     {
-        public Scroller(Context context) { }
     }
 
     public interface ISpinnerAdapter
