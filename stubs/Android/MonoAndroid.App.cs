@@ -36,7 +36,6 @@ namespace Android.App
         public MenuInflater MenuInflater { get; } = new MenuInflater();
         public FragmentManager FragmentManager => fragmentManager ??= new FragmentManager(this);
         internal FrameLayout Content => content ??= new FrameLayout(this);
-        internal bool Finished { get; private set; }
 
         internal void PerformCreate(Bundle savedInstanceState) => OnCreate(savedInstanceState);
 
@@ -57,11 +56,7 @@ namespace Android.App
 
         public void RunOnUiThread(Action action) => Device.Current.RunOnUiThread(action);
 
-        public virtual void Finish()
-        {
-            Finished = true;
-            Device.Current.Finish(this);
-        }
+        public virtual void Finish() => Device.Current.Finish(this);
     }
 
     public class Fragment : Java.Lang.Object
