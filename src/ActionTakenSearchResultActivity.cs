@@ -156,7 +156,18 @@ namespace CyvoNor
 
         private void OnDeleteItemClick(object sender, int position)
         {
-
+            AlertDialog alert = new AlertDialog.Builder(this, Resource.Style.MyAlertDialogTheme).Create();
+            alert.SetMessage("Are you sure you want to delete this data?");
+            alert.SetButton("OK", (c, ev) =>
+            {
+                json = GetData("http://service.example/api/ActionTaken/DeleteActionTaken?Pk_MsDirectoryAT_ID=" + mATData[position].Pk_MsDirectoryAT_ID).Result;
+                mATData.Clear();
+                page = 1;
+                AddATData();
+                mATRecyclerView.GetAdapter().NotifyDataSetChanged();
+                Toast.MakeText(this, "Data Berhasil Dihapus", ToastLength.Short).Show();
+            });
+            alert.Show();
         }
 
         //pull to refresh

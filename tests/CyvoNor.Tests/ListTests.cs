@@ -161,6 +161,12 @@ namespace CyvoNor.Tests
             Assert.Contains("== ActionTakenSearchResultActivity", Do("tap btnSearch"));
             Assert.Contains("Kabel LAN longgar", Column("ATRecyclerView", Resource.Id.Keyword));
             Assert.All(Column("ATRecyclerView", Resource.Id.Keyword), k => Assert.Contains("LAN", k));
+
+            deleted = Column("ATRecyclerView", Resource.Id.Keyword)[0];
+            Assert.Contains("dialog: \"Are you sure you want to delete this data?\"", Do("tap ATRecyclerView 0 txtDelete"));
+            Assert.Contains("toast: Data Berhasil Dihapus", Do("dialog OK"));
+            Assert.DoesNotContain(Backend.ActionTakens, a => a.Keyword == deleted);
+            Assert.DoesNotContain(deleted, Column("ATRecyclerView", Resource.Id.Keyword));
         }
 
         [Fact]
