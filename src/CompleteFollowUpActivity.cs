@@ -1,9 +1,5 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Android.App;
 using Android.Content;
 using Android.OS;
@@ -69,9 +65,9 @@ namespace CyvoNor
             var log = JsonConvert.DeserializeObject<LogVM>(json.ToString());
 
             txtLogComplainID.Text = log.LogComplainID;
-            txtComplainDate.Text = DateTime.ParseExact(log.ComplainDateTime, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy hh:mm tt");
-            txtRequestByName.Text = String.IsNullOrEmpty(log.RequestBy_Name) ? "-" : CryptorHelper.Decrypt(log.RequestBy_Name, CryptorHelper.key, true);
-            txtFollowUpName.Text = String.IsNullOrEmpty(log.FollowUpBy_Name) ? "-" : CryptorHelper.Decrypt(log.FollowUpBy_Name, CryptorHelper.key, true);
+            txtComplainDate.Text = DetailScreen.ToDisplayDate(log.ComplainDateTime);
+            txtRequestByName.Text = DetailScreen.Decrypt(log.RequestBy_Name);
+            txtFollowUpName.Text = DetailScreen.Decrypt(log.FollowUpBy_Name);
             txtProblemCathegory.Text = log.ProblemCategoryName ?? "-";
             txtSubject.Text = log.Subject;
             txtProblemDescription.Text = log.ProblemDescription;
@@ -99,24 +95,7 @@ namespace CyvoNor
                     ActionTaken = txtActionTaken.Text,
                     CompletedBy_Name = CryptorHelper.Encrypt(ap.getName(), CryptorHelper.key, true)
                 };
-                using (HttpClient client = new HttpClient())
-                {
-                    var content = new StringContent(JsonConvert.SerializeObject(complete), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync("http://logservice.example/api/Log/PutCompleteFollowUp", content);
-                    response.EnsureSuccessStatusCode();
-
-                    string result = await response.Content.ReadAsStringAsync();
-                    if (result.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Complete Follow Up Berhasil", ToastLength.Long).Show();
-                        StartActivity(new Intent(this, typeof(HomeActivity)));
-                        Finish();
-                    }
-                    else
-                    {
-                        Toast.MakeText(this, JsonConvert.DeserializeObject<string>(result).Split('|').Last(), ToastLength.Long).Show();
-                    }
-                }
+                await DetailScreen.Submit(this, "http://logservice.example/api/Log/PutCompleteFollowUp", complete, "Complete Follow Up Berhasil");
             };
         }
 

@@ -1,10 +1,5 @@
 using System;
-using System.Globalization;
-using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Android.App;
-using Android.Content;
 using Android.OS;
 using Android.Widget;
 using Newtonsoft.Json;
@@ -44,8 +39,8 @@ namespace CyvoNor
             var log = JsonConvert.DeserializeObject<LogVM>(json.ToString());
 
             txtLogComplainID.Text = log.LogComplainID;
-            txtComplainDate.Text = DateTime.ParseExact(log.ComplainDateTime, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy hh:mm tt");
-            txtRequestByName.Text = String.IsNullOrEmpty(log.RequestBy_Name) ? "-" : CryptorHelper.Decrypt(log.RequestBy_Name, CryptorHelper.key, true);
+            txtComplainDate.Text = DetailScreen.ToDisplayDate(log.ComplainDateTime);
+            txtRequestByName.Text = DetailScreen.Decrypt(log.RequestBy_Name);
             txtStatusName.Text = log.StatusName;
             txtProblemCathegory.Text = log.ProblemCategoryName ?? "-";
             txtSubject.Text = log.Subject;
@@ -59,24 +54,7 @@ namespace CyvoNor
                     FollowUpBy_Email = CryptorHelper.Encrypt(ap.getEmail(), CryptorHelper.key, true),
                     FollowUpBy_Name = CryptorHelper.Encrypt(ap.getName(), CryptorHelper.key, true)
                 };
-                using (HttpClient client = new HttpClient())
-                {
-                    var content = new StringContent(JsonConvert.SerializeObject(followUp), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync("http://logservice.example/api/Log/PutFollowUp", content);
-                    response.EnsureSuccessStatusCode();
-
-                    string result = await response.Content.ReadAsStringAsync();
-                    if (result.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Follow Up Berhasil", ToastLength.Long).Show();
-                        StartActivity(new Intent(this, typeof(HomeActivity)));
-                        Finish();
-                    }
-                    else
-                    {
-                        Toast.MakeText(this, JsonConvert.DeserializeObject<string>(result).Split('|').Last(), ToastLength.Long).Show();
-                    }
-                }
+                await DetailScreen.Submit(this, "http://logservice.example/api/Log/PutFollowUp", followUp, "Follow Up Berhasil");
             };
         }
     }

@@ -47,8 +47,8 @@ namespace CyvoNor
                     return;
                 }
 
-                txtName.Text = String.IsNullOrEmpty(profile.employee_name) ? "-" : CryptorHelper.Decrypt(profile.employee_name, CryptorHelper.key, true);
-                txtEmail.Text = String.IsNullOrEmpty(profile.email) ? "-" : CryptorHelper.Decrypt(profile.email, CryptorHelper.key, true);
+                txtName.Text = DetailScreen.Decrypt(profile.employee_name);
+                txtEmail.Text = DetailScreen.Decrypt(profile.email);
                 txtPhone.Text = profile.phone;
                 txtExtension.Text = profile.extension;
                 txtBiro.Text = profile.biro;

@@ -1,11 +1,6 @@
 using System;
 using System.Collections.Generic;
-using System.Globalization;
-using System.Linq;
-using System.Net.Http;
-using System.Text;
 using Android.App;
-using Android.Content;
 using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Views;
@@ -59,14 +54,14 @@ namespace CyvoNor
             var rating = JsonConvert.DeserializeObject<RatingVM>(json.ToString());
 
             txtLogComplainID.Text = rating.LogComplainID;
-            txtComplainDate.Text = ToDisplayDate(rating.ComplainDateTime);
-            txtRequestByName.Text = Decrypt(rating.RequestBy_Name);
+            txtComplainDate.Text = DetailScreen.ToDisplayDate(rating.ComplainDateTime);
+            txtRequestByName.Text = DetailScreen.Decrypt(rating.RequestBy_Name);
             txtProblemCathegory.Text = rating.ProblemCategoryName ?? "-";
             txtSubject.Text = rating.Subject;
             txtProblemDescription.Text = rating.ProblemDescription;
-            txtFollowUpName.Text = Decrypt(rating.FollowUpBy_Name);
-            txtCompletedByName.Text = Decrypt(rating.CompletedBy_Name);
-            txtCompleteDate.Text = ToDisplayDate(rating.CompletedDateTime);
+            txtFollowUpName.Text = DetailScreen.Decrypt(rating.FollowUpBy_Name);
+            txtCompletedByName.Text = DetailScreen.Decrypt(rating.CompletedBy_Name);
+            txtCompleteDate.Text = DetailScreen.ToDisplayDate(rating.CompletedDateTime);
             txtSolvingTime.Text = rating.SolvingTimeText;
             txtKeyword.Text = rating.KeyWordAT;
             txtActionTaken.Text = rating.ActionTaken;
@@ -100,35 +95,8 @@ namespace CyvoNor
                     RatingNote = txtRatingNote.Text,
                     CloseNote = txtCloseNote.Text
                 };
-                using (HttpClient client = new HttpClient())
-                {
-                    var content = new StringContent(JsonConvert.SerializeObject(putRating), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync("http://logservice.example/api/Rating/PutRating", content);
-                    response.EnsureSuccessStatusCode();
-
-                    string result = await response.Content.ReadAsStringAsync();
-                    if (result.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Rating Berhasil", ToastLength.Long).Show();
-                        StartActivity(new Intent(this, typeof(HomeActivity)));
-                        Finish();
-                    }
-                    else
-                    {
-                        Toast.MakeText(this, JsonConvert.DeserializeObject<string>(result).Split('|').Last(), ToastLength.Long).Show();
-                    }
-                }
+                await DetailScreen.Submit(this, "http://logservice.example/api/Rating/PutRating", putRating, "Rating Berhasil");
             };
-        }
-
-        static string Decrypt(string text)
-        {
-            return String.IsNullOrEmpty(text) ? "-" : CryptorHelper.Decrypt(text, CryptorHelper.key, true);
-        }
-
-        static string ToDisplayDate(string date)
-        {
-            return String.IsNullOrEmpty(date) ? "-" : DateTime.ParseExact(date, "M/d/yyyy h:mm:ss tt", CultureInfo.InvariantCulture).ToString("dd/MM/yyyy hh:mm tt");
         }
     }
 }
