@@ -4,7 +4,6 @@ using System.ComponentModel;
 using System.Linq;
 using System.Net.Http;
 using System.Text;
-using System.Threading.Tasks;
 
 using Android.Content;
 using Android.OS;
@@ -69,9 +68,10 @@ namespace CyvoNor.Fragments
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
+                Helper hp = new Helper();
                 mRegisterData.Clear();
-                mRegisterData.AddRange(JsonConvert.DeserializeObject<List<RegisterListVM>>(GetData("http://service.example/api/Register/GetRegisterList").Result.ToString()));
-                var json = GetData("http://service.example/api/Register/GetGroup").Result;
+                mRegisterData.AddRange(JsonConvert.DeserializeObject<List<RegisterListVM>>(hp.GetData("http://service.example/api/Register/GetRegisterList").Result.ToString()));
+                var json = hp.GetData("http://service.example/api/Register/GetGroup").Result;
                 mGroupData.Clear();
                 for (var i = 0; i < json.Count; i++)
                 {
@@ -91,16 +91,6 @@ namespace CyvoNor.Fragments
             else
             {
                 home.NoConnectionMessageLayout.Visibility = ViewStates.Visible;
-            }
-        }
-
-        async Task<System.Json.JsonValue> GetData(string url)
-        {
-            var request = System.Net.HttpWebRequest.CreateHttp(url);
-            using (System.Net.WebResponse response = await request.GetResponseAsync().ConfigureAwait(false))
-            using (System.IO.Stream stream = response.GetResponseStream())
-            {
-                return await Task.Run(() => System.Json.JsonValue.Load(stream)).ConfigureAwait(false);
             }
         }
 
