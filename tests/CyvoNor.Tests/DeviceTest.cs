@@ -80,6 +80,18 @@ namespace CyvoNor.Tests
 
         protected static AppPreferences Preferences => new AppPreferences(Android.App.Application.Context);
 
-        public void Dispose() => device.Stop();
+        /// <summary>Makes the backend unreachable for the app's requests, or reachable again.</summary>
+        protected static void ServerDown(bool down)
+        {
+            var proxy = new WebProxy(down ? "http://127.0.0.1:9" : backendUrl.Value);
+            HttpClient.DefaultProxy = proxy;
+            WebRequest.DefaultWebProxy = proxy;
+        }
+
+        public void Dispose()
+        {
+            ServerDown(false);
+            device.Stop();
+        }
     }
 }
