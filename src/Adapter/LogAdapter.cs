@@ -112,17 +112,24 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -140,19 +147,25 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-
-                                vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -360,17 +373,24 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
-                            { 
-                            var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                            var data = GetData(url);
-                            var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                            {
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                            Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                                 Toast.MakeText(mContext, "Tidak terhubung ke jaringan", ToastLength.Long).Show();
@@ -386,18 +406,25 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
 
-                                vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -496,20 +523,27 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
-
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                try
                                 {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                    {
+
+                                        vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                        vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
                                 }
                             }
                             else
@@ -526,20 +560,27 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
-
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                try
                                 {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                    {
+
+                                        vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                        vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
                                 }
                             }
                             else

@@ -110,6 +110,14 @@ namespace CyvoNor.Tests
             Do("dialog OK");
             Assert.Equal("RESUME_SLA", Backend.FindComplaint("LOG-0011").PauseOrResume);
 
+            ServerDown(true);
+            Do($"tap myLogRecyclerView {row} btnResetSLA");
+            string screen = Do("dialog OK");
+            ServerDown(false);
+            Assert.Contains("toast: ", screen);
+            Assert.Contains("#btnResetSLA\n", Row(screen, row));
+            Assert.Equal("RESUME_SLA", Backend.FindComplaint("LOG-0011").PauseOrResume);
+
             Assert.Contains("intent: android.intent.action.CALL tel:" + Backend.FindComplaint("LOG-0016").Phone, Do("tap myLogRecyclerView 0 btnCall"));
         }
 
