@@ -209,12 +209,15 @@ namespace CyvoNor.Adapter
 
             }
 
-            vh.btnCall.Click += (object sender, EventArgs e) =>
+            if (!vh.btnCall.HasOnClickListeners)
             {
-                var uri = Android.Net.Uri.Parse("tel:" + mLogData[position].Phone);
-                var intent = new Intent(Intent.ActionCall, uri);
-                mContext.StartActivity(intent);
-            };
+                vh.btnCall.Click += (object sender, EventArgs e) =>
+                {
+                    var uri = Android.Net.Uri.Parse("tel:" + mLogData[vh.LayoutPosition].Phone);
+                    var intent = new Intent(Intent.ActionCall, uri);
+                    mContext.StartActivity(intent);
+                };
+            }
 
             if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
             {
@@ -465,12 +468,15 @@ namespace CyvoNor.Adapter
                 }
             }
 
-            vh.btnCall.Click += (object sender, EventArgs e) =>
+            if (!vh.btnCall.HasOnClickListeners)
             {
-                var uri = Android.Net.Uri.Parse("tel:" + mLogData[position].Phone);
-                var intent = new Intent(Intent.ActionCall, uri);
-                mContext.StartActivity(intent);
-            };
+                vh.btnCall.Click += (object sender, EventArgs e) =>
+                {
+                    var uri = Android.Net.Uri.Parse("tel:" + mLogData[vh.LayoutPosition].Phone);
+                    var intent = new Intent(Intent.ActionCall, uri);
+                    mContext.StartActivity(intent);
+                };
+            }
 
             if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
             {
