@@ -98,6 +98,7 @@ namespace CyvoNor.Adapter
             }
 
             vh.StatusApprovalLayout.Visibility = ViewStates.Gone;
+            vh.btnEdit.SetImageResource(Resource.Drawable.edit_abu);
 
             if (mLogData[position].StatusName == "In Progress")
             {
@@ -239,7 +240,7 @@ namespace CyvoNor.Adapter
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
 
-            if (mLogData[position].Phone != "" && mLogData[position].Phone != "-")
+            if (!String.IsNullOrEmpty(mLogData[position].Phone) && mLogData[position].Phone != "-")
             {
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
@@ -362,6 +363,8 @@ namespace CyvoNor.Adapter
             {
                 vh.Phone.Text = "-";
             }
+
+            vh.btnEdit.SetImageResource(Resource.Drawable.edit_abu);
 
             if (mLogData[position].StatusName == "In Progress")
             {
@@ -497,7 +500,7 @@ namespace CyvoNor.Adapter
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
 
-            if (mLogData[position].Phone != "" && mLogData[position].Phone != "-")
+            if (!String.IsNullOrEmpty(mLogData[position].Phone) && mLogData[position].Phone != "-")
             {
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
@@ -516,7 +519,7 @@ namespace CyvoNor.Adapter
             }
 
 
-            if (mLogData[position].StatusName == "In Progress")
+            if (mLogData[position].StatusName == "In Progress" && (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a"))
             {
                 if (ap.getAccessKey() != "GRP-LCsoc01")
                 {
