@@ -98,6 +98,7 @@ namespace CyvoNor.Adapter
             }
 
             vh.StatusApprovalLayout.Visibility = ViewStates.Gone;
+            vh.btnEdit.SetImageResource(Resource.Drawable.edit_abu);
 
             if (mLogData[position].StatusName == "In Progress")
             {
@@ -112,17 +113,24 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -140,19 +148,25 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-
-                                vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -196,12 +210,15 @@ namespace CyvoNor.Adapter
 
             }
 
-            vh.btnCall.Click += (object sender, EventArgs e) =>
+            if (!vh.btnCall.HasOnClickListeners)
             {
-                var uri = Android.Net.Uri.Parse("tel:" + mLogData[position].Phone);
-                var intent = new Intent(Intent.ActionCall, uri);
-                mContext.StartActivity(intent);
-            };
+                vh.btnCall.Click += (object sender, EventArgs e) =>
+                {
+                    var uri = Android.Net.Uri.Parse("tel:" + mLogData[vh.LayoutPosition].Phone);
+                    var intent = new Intent(Intent.ActionCall, uri);
+                    mContext.StartActivity(intent);
+                };
+            }
 
             if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
             {
@@ -223,7 +240,7 @@ namespace CyvoNor.Adapter
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
 
-            if (mLogData[position].Phone != "" && mLogData[position].Phone != "-")
+            if (!String.IsNullOrEmpty(mLogData[position].Phone) && mLogData[position].Phone != "-")
             {
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
@@ -347,6 +364,8 @@ namespace CyvoNor.Adapter
                 vh.Phone.Text = "-";
             }
 
+            vh.btnEdit.SetImageResource(Resource.Drawable.edit_abu);
+
             if (mLogData[position].StatusName == "In Progress")
             {
                 if (ap.getAccessKey() != "GRP-LCsoc01")
@@ -360,17 +379,24 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
-                            { 
-                            var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                            var data = GetData(url);
-                            var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                            {
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                            Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                                 Toast.MakeText(mContext, "Tidak terhubung ke jaringan", ToastLength.Long).Show();
@@ -386,18 +412,25 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
+                                try
+                                {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
 
-                                vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
+                                }
                             }
                             else
                             {
@@ -438,12 +471,15 @@ namespace CyvoNor.Adapter
                 }
             }
 
-            vh.btnCall.Click += (object sender, EventArgs e) =>
+            if (!vh.btnCall.HasOnClickListeners)
             {
-                var uri = Android.Net.Uri.Parse("tel:" + mLogData[position].Phone);
-                var intent = new Intent(Intent.ActionCall, uri);
-                mContext.StartActivity(intent);
-            };
+                vh.btnCall.Click += (object sender, EventArgs e) =>
+                {
+                    var uri = Android.Net.Uri.Parse("tel:" + mLogData[vh.LayoutPosition].Phone);
+                    var intent = new Intent(Intent.ActionCall, uri);
+                    mContext.StartActivity(intent);
+                };
+            }
 
             if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
             {
@@ -464,7 +500,7 @@ namespace CyvoNor.Adapter
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
 
-            if (mLogData[position].Phone != "" && mLogData[position].Phone != "-")
+            if (!String.IsNullOrEmpty(mLogData[position].Phone) && mLogData[position].Phone != "-")
             {
                 vh.btnCall.Visibility = ViewStates.Visible;
             }
@@ -483,7 +519,7 @@ namespace CyvoNor.Adapter
             }
 
 
-            if (mLogData[position].StatusName == "In Progress")
+            if (mLogData[position].StatusName == "In Progress" && (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a"))
             {
                 if (ap.getAccessKey() != "GRP-LCsoc01")
                 {
@@ -496,20 +532,27 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Resume waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
-
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                try
                                 {
+                                    var url = "http://ticketing.example/api/SLABase/ResumeSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                    vh.btnResumeSLA.Visibility = ViewStates.Gone;
-                                    vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                    {
+
+                                        vh.btnResumeSLA.Visibility = ViewStates.Gone;
+                                        vh.btnResetSLA.Visibility = ViewStates.Visible;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
                                 }
                             }
                             else
@@ -526,20 +569,27 @@ namespace CyvoNor.Adapter
                     {
                         var alert = new Android.App.AlertDialog.Builder(mContext, Resource.Style.AlertDialogTheme).Create();
                         alert.SetMessage("Pause waktu pengerjaan untuk problem ini?");
-                        alert.SetButton("OK", (c, ev) =>
+                        alert.SetButton("OK", async (c, ev) =>
                         {
                             if (CheckNetworkConnection.isConnectedToInternet())
                             {
-                                var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[position].LogComplainID;
-                                var data = GetData(url);
-                                var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.Result.ToString());
-
-                                Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
-                                if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                try
                                 {
+                                    var url = "http://ticketing.example/api/SLABase/PauseSLA?LogComplainID=" + mLogData[vh.LayoutPosition].LogComplainID;
+                                    var data = await GetData(url);
+                                    var hasil = Newtonsoft.Json.JsonConvert.DeserializeObject<String>(data.ToString());
 
-                                    vh.btnResetSLA.Visibility = ViewStates.Gone;
-                                    vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    Toast.MakeText(mContext, hasil, ToastLength.Short).Show();
+                                    if (hasil != "Koneksi terganggu, silahkan coba lagi")
+                                    {
+
+                                        vh.btnResetSLA.Visibility = ViewStates.Gone;
+                                        vh.btnResumeSLA.Visibility = ViewStates.Visible;
+                                    }
+                                }
+                                catch (Exception ex)
+                                {
+                                    Toast.MakeText(mContext, ex.Message, ToastLength.Long).Show();
                                 }
                             }
                             else
