@@ -60,6 +60,8 @@ namespace CyvoNor.Fragments
 
         private Android.Widget.Scroller _customScroller;
 
+        Timer timer;
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -69,6 +71,13 @@ namespace CyvoNor.Fragments
         {
             base.OnResume();
             ((AppCompatActivity)Activity).SupportActionBar.SetTitle(Resource.String.home_title);
+            timer?.Start();
+        }
+
+        public override void OnPause()
+        {
+            base.OnPause();
+            timer?.Stop();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -199,7 +208,7 @@ namespace CyvoNor.Fragments
                 TabLayout tabLayout = (TabLayout)view.FindViewById(Resource.Id.tabDots);
                 tabLayout.SetupWithViewPager(mCardsViewPager, true);
 
-                Timer timer = new Timer();
+                timer = new Timer();
                 timer.Interval = 4000;
                 timer.Enabled = true;
 

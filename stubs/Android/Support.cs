@@ -20,6 +20,7 @@ namespace Android.Support.V4.App
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnResume() { }
+        public virtual void OnPause() { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
@@ -61,6 +62,7 @@ namespace Android.Support.V4.App
         internal void Replace(int containerViewId, Fragment fragment)
         {
             var container = (ViewGroup)activity.FindViewById(containerViewId);
+            if (Added.TryGetValue(containerViewId, out var replaced)) replaced.OnPause();
             Added[containerViewId] = fragment;
             fragment.Activity = activity;
             fragment.OnCreate(null);
