@@ -5,6 +5,7 @@ using Android.OS;
 using Android.Support.Design.Widget;
 using Android.Support.V4.Widget;
 using Android.Views;
+using Android.Widget;
 using CyvoNor.Fragments;
 using Toolbar = Android.Support.V7.Widget.Toolbar;
 using V4Fragment = Android.Support.V4.App.Fragment;
@@ -16,7 +17,7 @@ namespace CyvoNor
     {
         public View NoConnectionMessageLayout;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.Home);
@@ -28,7 +29,14 @@ namespace CyvoNor
 
             var home = new HomeFragment();
             ShowFragment(home);
-            home.SendLastLoginDate();
+            try
+            {
+                await home.SendLastLoginDate();
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+            }
         }
 
         void NavigationView_NavigationItemSelected(object sender, NavigationView.NavigationItemSelectedEventArgs e)

@@ -123,24 +123,34 @@ namespace CyvoNor.Fragments
                 JsonValue mLogSummaryResource = new JsonObject();
                 if (CheckNetworkConnection.isConnectedToInternet())
                 {
-                    mLogSummaryResource = GetData("http://logservice.example/api/Summary/GetLogSummary").Result;
-
-                    logSummary = new LogSummaryVM
+                    view.Post(async () =>
                     {
-                        ProbUnCompletedCount = (int)mLogSummaryResource["ProbUnCompletedCount"],
-                        ProbInProgressCount = (int)mLogSummaryResource["ProbInProgressCount"],
-                        ProbCompletedCount = (int)mLogSummaryResource["ProbCompletedCount"],
-                        ReqUnCompletedCount = (int)mLogSummaryResource["ReqUnCompletedCount"],
-                        ReqInProgressCount = (int)mLogSummaryResource["ReqInProgressCount"],
-                        ReqCompletedCount = (int)mLogSummaryResource["ReqCompletedCount"],
-                    };
+                        try
+                        {
+                            mLogSummaryResource = await GetData("http://logservice.example/api/Summary/GetLogSummary");
 
-                    probUnCompletedCount.Text = "You have " + logSummary.ProbUnCompletedCount + " Problem(UnCompleted)";
-                    probInProgressCount.Text = "You have " + logSummary.ProbInProgressCount + " Problem(In Progress)";
-                    probCompletedCount.Text = "You have " + logSummary.ProbCompletedCount + " Problem(Completed)";
-                    reqUnCompletedCount.Text = "You have " + logSummary.ReqUnCompletedCount + " Request(UnCompleted)";
-                    reqInProgressCount.Text = "You have " + logSummary.ReqInProgressCount + " Request(In Progress)";
-                    reqCompletedCount.Text = "You have " + logSummary.ReqCompletedCount + " Request(Completed)";
+                            logSummary = new LogSummaryVM
+                            {
+                                ProbUnCompletedCount = (int)mLogSummaryResource["ProbUnCompletedCount"],
+                                ProbInProgressCount = (int)mLogSummaryResource["ProbInProgressCount"],
+                                ProbCompletedCount = (int)mLogSummaryResource["ProbCompletedCount"],
+                                ReqUnCompletedCount = (int)mLogSummaryResource["ReqUnCompletedCount"],
+                                ReqInProgressCount = (int)mLogSummaryResource["ReqInProgressCount"],
+                                ReqCompletedCount = (int)mLogSummaryResource["ReqCompletedCount"],
+                            };
+
+                            probUnCompletedCount.Text = "You have " + logSummary.ProbUnCompletedCount + " Problem(UnCompleted)";
+                            probInProgressCount.Text = "You have " + logSummary.ProbInProgressCount + " Problem(In Progress)";
+                            probCompletedCount.Text = "You have " + logSummary.ProbCompletedCount + " Problem(Completed)";
+                            reqUnCompletedCount.Text = "You have " + logSummary.ReqUnCompletedCount + " Request(UnCompleted)";
+                            reqInProgressCount.Text = "You have " + logSummary.ReqInProgressCount + " Request(In Progress)";
+                            reqCompletedCount.Text = "You have " + logSummary.ReqCompletedCount + " Request(Completed)";
+                        }
+                        catch (System.Exception ex)
+                        {
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        }
+                    });
                 }
 
                 probUnCompletedCount.Click += probUnCompletedClick;
@@ -594,15 +604,15 @@ namespace CyvoNor.Fragments
             }
         }
 
-        public string SendLastLoginDate()
+        public async Task<string> SendLastLoginDate()
         {
             using (var client = new HttpClient())
             {
                 var content = new StringContent(JsonConvert.SerializeObject(ap.getEmail()), Encoding.UTF8, "application/json");
                 var url = "http://logservice.example/api/Data/UpdateLastAccessDate";
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content);
                 if (result.IsSuccessStatusCode)
-                    return JsonConvert.DeserializeObject<string>(result.Content.ReadAsStringAsync().Result);
+                    return JsonConvert.DeserializeObject<string>(await result.Content.ReadAsStringAsync());
                 else
                     return "0|Terjadi kesalahan jaringan";
             }
