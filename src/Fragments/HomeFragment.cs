@@ -485,8 +485,20 @@ namespace CyvoNor.Fragments
         {
             mHomeSwipeRefreshLayout.Refreshing = false;
 
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+                return;
+            }
+
             if (CheckNetworkConnection.isConnectedToInternet())
             {
+                var data = (List<LogVM>[])e.Result;
+                mLogInProgressData.Clear();
+                mLogInProgressData.AddRange(data[0]);
+                mLogUnCompletedData.Clear();
+                mLogUnCompletedData.AddRange(data[1]);
+
                 mInProgressRecyclerView.GetAdapter().NotifyDataSetChanged();
                 mLogUnCompletedRecyclerView.GetAdapter().NotifyDataSetChanged();
 
@@ -540,20 +552,21 @@ namespace CyvoNor.Fragments
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mLogInProgressData.Clear();
-                mLogUnCompletedData.Clear();
+                var inProgressData = new List<LogVM>();
+                var unCompletedData = new List<LogVM>();
 
                 if (ap.getAccessKey() == "GRP-LCsoc01" || ap.getAccessKey() == "GRP-LCsoc02")
                 {
-                    AddLogData(mLogInProgressData, "In Progress");
+                    AddLogData(inProgressData, "In Progress");
 
-                    AddLogData(mLogUnCompletedData, "UnCompleted");
+                    AddLogData(unCompletedData, "UnCompleted");
                 }
                 else
                 {
-                    mLogInProgressData.AddRange(AddUserLogData("In Progress"));
-                    mLogUnCompletedData.AddRange(AddUserLogData("UnCompleted"));
+                    inProgressData.AddRange(AddUserLogData("In Progress"));
+                    unCompletedData.AddRange(AddUserLogData("UnCompleted"));
                 }
+                e.Result = new List<LogVM>[] { inProgressData, unCompletedData };
 
                 json = GetData("http://logservice.example/api/Summary/GetLogSummary").Result;
 

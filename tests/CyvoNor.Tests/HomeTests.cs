@@ -27,6 +27,17 @@ namespace CyvoNor.Tests
             Assert.Contains("image: bitmap 640x320", screen);
             Assert.NotNull(Backend.Users.Single(u => u.Email == CryptorHelper.Encrypt("operator2@cyvonor.example", CryptorHelper.key, true)).LastAccessDate);
 
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("refresh home_swipeRefreshLayout"));
+            ServerDown(false);
+            Assert.Contains("== CompleteFollowUpActivity", Do("tap home_logInProgressList 0 btnEdit"));
+            Do("back");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("nav nav_home"));
+            ServerDown(false);
+            Do("refresh home_swipeRefreshLayout");
+            Assert.Equal(Backend.Complaints.Count(c => c.StatusName == "UnCompleted"), Column("home_logUnCompletedList", Resource.Id.LogComplainID).Count);
+
             Assert.Contains("== LogSearchResultActivity", Do("tap probUnCompletedCount"));
             var expected = Backend.Complaints.Where(c => c.TypeId == 1 && c.StatusName == "UnCompleted").Select(c => c.LogComplainID);
             Assert.Equal(expected.OrderBy(id => id), Column("log_recyclerview", Resource.Id.LogComplainID).OrderBy(id => id));
