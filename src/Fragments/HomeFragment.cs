@@ -751,7 +751,7 @@ namespace CyvoNor.Fragments
                 var scrollerField = JNIEnv.GetFieldID(JNIEnv.FindClass("android/support/v4/view/ViewPager"), "mScroller", "Landroid/widget/Scroller;");
                 if (value != null)
                 {
-                    JNIEnv.SetField(Handle, scrollerField, value.Handle);
+                    JNIEnv.SetField(mCardsViewPager.Handle, scrollerField, value.Handle);
                 }
                 _customScroller = value;
             }
