@@ -11,6 +11,10 @@ namespace CyvoNor.Fragments
     {
         Bitmap bm { get; set; }
 
+        public PagerFragment()
+        {
+        }
+
         public PagerFragment(Bitmap bm)
         {
             this.bm = bm;
