@@ -51,23 +51,30 @@ namespace CyvoNor.Fragments
 
         }
 
-        public void InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
+        public async void InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
         {
             spinner.ItemSelected += spinner_ItemSelected;
-            var result = GetMenu(url);
-            JsonValue json = result.Result;
-
-            array = new List<string>();
-
-            array.Add("");
-
-            for (int i = 0; i < json.Count; i++)
+            try
             {
-                array.Add((string)json[i][column]);
-            }
+                var result = GetMenu(url);
+                JsonValue json = await result;
 
-            spinnerAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, array);
-            spinner.Adapter = spinnerAdapter;
+                array = new List<string>();
+
+                array.Add("");
+
+                for (int i = 0; i < json.Count; i++)
+                {
+                    array.Add((string)json[i][column]);
+                }
+
+                spinnerAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, array);
+                spinner.Adapter = spinnerAdapter;
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+            }
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -111,16 +118,27 @@ namespace CyvoNor.Fragments
                     disSubjectType.Visibility = ViewStates.Gone;
                 }
 
-                saveButton.Click += delegate 
+                saveButton.Click += async delegate
                 {
                     error = false;
                     ProgressDialog mDialog = new ProgressDialog(Activity);
                     mDialog.SetMessage("Please wait...");
                     mDialog.SetCancelable(false);
 
-                    if (GetData("http://portal.example/api/BatasInput/GetCanInput").Result.ToString() != "\"1\"")
+                    JsonValue canInput;
+                    try
                     {
-                        Activity.FragmentManager.PopBackStackImmediate();
+                        canInput = await GetData("http://portal.example/api/BatasInput/GetCanInput");
+                    }
+                    catch (Exception ex)
+                    {
+                        Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        return;
+                    }
+
+                    if (canInput.ToString() != "\"1\"")
+                    {
+                        Activity.SupportFragmentManager.PopBackStackImmediate();
                         Toast.MakeText(Activity, "Tidak bisa input diluar jam kerja", ToastLength.Long).Show();
 
                         Intent i = new Intent(Activity, typeof(HomeActivity));
@@ -129,9 +147,12 @@ namespace CyvoNor.Fragments
                         return;
                     }
 
-                    if (kategori.SelectedItem.ToString() == "" && ap.getAccessKey() == "GRP-LCsoc01")
+                    if (Convert.ToString(kategori.SelectedItem) == "" && ap.getAccessKey() == "GRP-LCsoc01")
                     {
-                        ((TextView)kategori.SelectedView).Error = "Kategori Tidak Boleh Kosong";
+                        if (kategori.SelectedView == null)
+                            Toast.MakeText(Activity, "Kategori Tidak Boleh Kosong", ToastLength.Long).Show();
+                        else
+                            ((TextView)kategori.SelectedView).Error = "Kategori Tidak Boleh Kosong";
                         return;
                     }
 
@@ -174,7 +195,7 @@ namespace CyvoNor.Fragments
                                     StatusName = "UnCompleted",
                                     CreatedDate = DateTime.Now,
                                     CreatedBy = CryptorHelper.Encrypt(ap.getEmail(), CryptorHelper.key, true),
-                                    ProblemCategoryName = kategori.SelectedItem.ToString(),
+                                    ProblemCategoryName = Convert.ToString(kategori.SelectedItem),
                                     FcmToken = FirebaseInstanceId.Instance.Token.ToString(),
 
                                 }), Encoding.UTF8, "application/json");

@@ -49,25 +49,32 @@ namespace CyvoNor.Fragments
                 return await Task.Run(() => { return JsonValue.Load(stream); }).ConfigureAwait(false);
         }
 
-        public void InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
+        public async void InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
         {
             spinner.ItemSelected += spinner_ItemSelected;
 
-            var result = GetMenu(url);
-            JsonValue json = result.Result;
-
-            array = new List<string>();
-
-            array.Add("");
-
-            for (int i = 0; i < json.Count; i++)
+            try
             {
-                array.Add((string)json[i][column]);
+                var result = GetMenu(url);
+                JsonValue json = await result;
+
+                array = new List<string>();
+
+                array.Add("");
+
+                for (int i = 0; i < json.Count; i++)
+                {
+                    array.Add((string)json[i][column]);
+                }
+
+                spinnerAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, array);
+
+                spinner.Adapter = spinnerAdapter;
             }
-
-            spinnerAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleSpinnerDropDownItem, array);
-
-            spinner.Adapter = spinnerAdapter;
+            catch (Exception ex)
+            {
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+            }
         }
 
         public override void OnCreate(Bundle savedInstanceState)
@@ -111,7 +118,7 @@ namespace CyvoNor.Fragments
                     disSubjectType.Visibility = ViewStates.Gone;
                 }
 
-                saveButton.Click += delegate 
+                saveButton.Click += async delegate
                 {
                     error = false;
                     ProgressDialog mDialog = new ProgressDialog(Activity);
@@ -123,7 +130,16 @@ namespace CyvoNor.Fragments
                         
                         home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
 
-                        string a = JsonConvert.DeserializeObject<string>(GetData("http://portal.example/api/BatasInput/GetCanInput").Result.ToString());
+                        string a;
+                        try
+                        {
+                            a = JsonConvert.DeserializeObject<string>((await GetData("http://portal.example/api/BatasInput/GetCanInput")).ToString());
+                        }
+                        catch (Exception ex)
+                        {
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                            return;
+                        }
                         string[] b = a.Split('|');
 
                         if (b.First() != "1")
@@ -142,9 +158,12 @@ namespace CyvoNor.Fragments
                         return;
                     }
 
-                    if (kategori.SelectedItem.ToString() == "" && ap.getAccessKey() == "GRP-LCsoc01")
+                    if (Convert.ToString(kategori.SelectedItem) == "" && ap.getAccessKey() == "GRP-LCsoc01")
                     {
-                        ((TextView)kategori.SelectedView).Error = "Kategori Tidak Boleh Kosong";
+                        if (kategori.SelectedView == null)
+                            Toast.MakeText(Activity, "Kategori Tidak Boleh Kosong", ToastLength.Long).Show();
+                        else
+                            ((TextView)kategori.SelectedView).Error = "Kategori Tidak Boleh Kosong";
                         return;
                     }
 
@@ -198,7 +217,7 @@ namespace CyvoNor.Fragments
                                 StatusName = "UnCompleted",
                                 CreatedDate = DateTime.Now,
                                 CreatedBy = CryptorHelper.Encrypt(ap.getEmail(), CryptorHelper.key, true),
-                                ProblemCategoryName = kategori.SelectedItem.ToString(),
+                                ProblemCategoryName = Convert.ToString(kategori.SelectedItem),
                                 FcmToken = nToken,
 
                             }), Encoding.UTF8, "application/json");

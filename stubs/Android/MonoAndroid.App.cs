@@ -72,9 +72,6 @@ namespace Android.App
         internal FragmentManager(Activity activity) { Activity = activity; }
 
         internal Activity Activity { get; }
-
-        // The framework back stack is never used by the app: there is nothing to pop.
-        public bool PopBackStackImmediate() => false;
     }
 
     public class Dialog : Java.Lang.Object

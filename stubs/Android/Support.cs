@@ -45,6 +45,9 @@ namespace Android.Support.V4.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
+        // The app adds nothing to the back stack: there is nothing to pop.
+        public bool PopBackStackImmediate() => false;
+
         public bool ExecutePendingTransactions()
         {
             Action[] run;

@@ -55,8 +55,13 @@ namespace CyvoNor.Tests
         public void ReporterInputsAProblem()
         {
             LogIn("reporter@cyvonor.example", "rep123");
+            Do("network off");
             Do("nav nav_input_problem");
+            Do("network on");
             Assert.Equal(ViewStates.Gone, View<Spinner>("kategoriSpinner").Visibility);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap submitBtn"));
+            ServerDown(false);
             Do("tap submitBtn");
             Assert.Equal("Subject tidak boleh kosong", View<TextInputLayout>("etSubjectLayout").Error);
 
@@ -75,6 +80,15 @@ namespace CyvoNor.Tests
         public void OperatorInputsARequestWithItsCategory()
         {
             LogIn("operator1@cyvonor.example", "opr111");
+            Do("network off");
+            Do("nav nav_input_request");
+            Do("network on");
+            Do("type etSubject Akses printer lantai 3");
+            Do("type etDescription Printer baru di lantai 3");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap submitBtn"));
+            ServerDown(false);
+            Assert.Contains("toast: Kategori Tidak Boleh Kosong", Do("tap submitBtn"));
             Do("nav nav_input_request");
             Do("type etSubject Akses printer lantai 3");
             Do("type etDescription Printer baru di lantai 3");
