@@ -60,6 +60,8 @@ namespace CyvoNor.Fragments
 
         private Android.Widget.Scroller _customScroller;
 
+        Timer timer;
+
         public override void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
@@ -69,6 +71,13 @@ namespace CyvoNor.Fragments
         {
             base.OnResume();
             ((AppCompatActivity)Activity).SupportActionBar.SetTitle(Resource.String.home_title);
+            timer?.Start();
+        }
+
+        public override void OnPause()
+        {
+            base.OnPause();
+            timer?.Stop();
         }
 
         public override View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState)
@@ -114,24 +123,34 @@ namespace CyvoNor.Fragments
                 JsonValue mLogSummaryResource = new JsonObject();
                 if (CheckNetworkConnection.isConnectedToInternet())
                 {
-                    mLogSummaryResource = GetData("http://logservice.example/api/Summary/GetLogSummary").Result;
-
-                    logSummary = new LogSummaryVM
+                    view.Post(async () =>
                     {
-                        ProbUnCompletedCount = (int)mLogSummaryResource["ProbUnCompletedCount"],
-                        ProbInProgressCount = (int)mLogSummaryResource["ProbInProgressCount"],
-                        ProbCompletedCount = (int)mLogSummaryResource["ProbCompletedCount"],
-                        ReqUnCompletedCount = (int)mLogSummaryResource["ReqUnCompletedCount"],
-                        ReqInProgressCount = (int)mLogSummaryResource["ReqInProgressCount"],
-                        ReqCompletedCount = (int)mLogSummaryResource["ReqCompletedCount"],
-                    };
+                        try
+                        {
+                            mLogSummaryResource = await GetData("http://logservice.example/api/Summary/GetLogSummary");
 
-                    probUnCompletedCount.Text = "You have " + logSummary.ProbUnCompletedCount + " Problem(UnCompleted)";
-                    probInProgressCount.Text = "You have " + logSummary.ProbInProgressCount + " Problem(In Progress)";
-                    probCompletedCount.Text = "You have " + logSummary.ProbCompletedCount + " Problem(Completed)";
-                    reqUnCompletedCount.Text = "You have " + logSummary.ReqUnCompletedCount + " Request(UnCompleted)";
-                    reqInProgressCount.Text = "You have " + logSummary.ReqInProgressCount + " Request(In Progress)";
-                    reqCompletedCount.Text = "You have " + logSummary.ReqCompletedCount + " Request(Completed)";
+                            logSummary = new LogSummaryVM
+                            {
+                                ProbUnCompletedCount = (int)mLogSummaryResource["ProbUnCompletedCount"],
+                                ProbInProgressCount = (int)mLogSummaryResource["ProbInProgressCount"],
+                                ProbCompletedCount = (int)mLogSummaryResource["ProbCompletedCount"],
+                                ReqUnCompletedCount = (int)mLogSummaryResource["ReqUnCompletedCount"],
+                                ReqInProgressCount = (int)mLogSummaryResource["ReqInProgressCount"],
+                                ReqCompletedCount = (int)mLogSummaryResource["ReqCompletedCount"],
+                            };
+
+                            probUnCompletedCount.Text = "You have " + logSummary.ProbUnCompletedCount + " Problem(UnCompleted)";
+                            probInProgressCount.Text = "You have " + logSummary.ProbInProgressCount + " Problem(In Progress)";
+                            probCompletedCount.Text = "You have " + logSummary.ProbCompletedCount + " Problem(Completed)";
+                            reqUnCompletedCount.Text = "You have " + logSummary.ReqUnCompletedCount + " Request(UnCompleted)";
+                            reqInProgressCount.Text = "You have " + logSummary.ReqInProgressCount + " Request(In Progress)";
+                            reqCompletedCount.Text = "You have " + logSummary.ReqCompletedCount + " Request(Completed)";
+                        }
+                        catch (System.Exception ex)
+                        {
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        }
+                    });
                 }
 
                 probUnCompletedCount.Click += probUnCompletedClick;
@@ -199,7 +218,7 @@ namespace CyvoNor.Fragments
                 TabLayout tabLayout = (TabLayout)view.FindViewById(Resource.Id.tabDots);
                 tabLayout.SetupWithViewPager(mCardsViewPager, true);
 
-                Timer timer = new Timer();
+                timer = new Timer();
                 timer.Interval = 4000;
                 timer.Enabled = true;
 
@@ -466,8 +485,20 @@ namespace CyvoNor.Fragments
         {
             mHomeSwipeRefreshLayout.Refreshing = false;
 
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+                return;
+            }
+
             if (CheckNetworkConnection.isConnectedToInternet())
             {
+                var data = (List<LogVM>[])e.Result;
+                mLogInProgressData.Clear();
+                mLogInProgressData.AddRange(data[0]);
+                mLogUnCompletedData.Clear();
+                mLogUnCompletedData.AddRange(data[1]);
+
                 mInProgressRecyclerView.GetAdapter().NotifyDataSetChanged();
                 mLogUnCompletedRecyclerView.GetAdapter().NotifyDataSetChanged();
 
@@ -521,20 +552,21 @@ namespace CyvoNor.Fragments
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mLogInProgressData.Clear();
-                mLogUnCompletedData.Clear();
+                var inProgressData = new List<LogVM>();
+                var unCompletedData = new List<LogVM>();
 
                 if (ap.getAccessKey() == "GRP-LCsoc01" || ap.getAccessKey() == "GRP-LCsoc02")
                 {
-                    AddLogData(mLogInProgressData, "In Progress");
+                    AddLogData(inProgressData, "In Progress");
 
-                    AddLogData(mLogUnCompletedData, "UnCompleted");
+                    AddLogData(unCompletedData, "UnCompleted");
                 }
                 else
                 {
-                    mLogInProgressData.AddRange(AddUserLogData("In Progress"));
-                    mLogUnCompletedData.AddRange(AddUserLogData("UnCompleted"));
+                    inProgressData.AddRange(AddUserLogData("In Progress"));
+                    unCompletedData.AddRange(AddUserLogData("UnCompleted"));
                 }
+                e.Result = new List<LogVM>[] { inProgressData, unCompletedData };
 
                 json = GetData("http://logservice.example/api/Summary/GetLogSummary").Result;
 
@@ -585,15 +617,15 @@ namespace CyvoNor.Fragments
             }
         }
 
-        public string SendLastLoginDate()
+        public async Task<string> SendLastLoginDate()
         {
             using (var client = new HttpClient())
             {
                 var content = new StringContent(JsonConvert.SerializeObject(ap.getEmail()), Encoding.UTF8, "application/json");
                 var url = "http://logservice.example/api/Data/UpdateLastAccessDate";
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content);
                 if (result.IsSuccessStatusCode)
-                    return JsonConvert.DeserializeObject<string>(result.Content.ReadAsStringAsync().Result);
+                    return JsonConvert.DeserializeObject<string>(await result.Content.ReadAsStringAsync());
                 else
                     return "0|Terjadi kesalahan jaringan";
             }
@@ -719,7 +751,7 @@ namespace CyvoNor.Fragments
                 var scrollerField = JNIEnv.GetFieldID(JNIEnv.FindClass("android/support/v4/view/ViewPager"), "mScroller", "Landroid/widget/Scroller;");
                 if (value != null)
                 {
-                    JNIEnv.SetField(Handle, scrollerField, value.Handle);
+                    JNIEnv.SetField(mCardsViewPager.Handle, scrollerField, value.Handle);
                 }
                 _customScroller = value;
             }

@@ -20,6 +20,7 @@ namespace Android.Support.V4.App
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual Android.Views.View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnResume() { }
+        public virtual void OnPause() { }
         public virtual void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater) { }
         public virtual bool OnOptionsItemSelected(IMenuItem item) => false;
 
@@ -44,6 +45,9 @@ namespace Android.Support.V4.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(this);
 
+        // The app adds nothing to the back stack: there is nothing to pop.
+        public bool PopBackStackImmediate() => false;
+
         public bool ExecutePendingTransactions()
         {
             Action[] run;
@@ -61,6 +65,7 @@ namespace Android.Support.V4.App
         internal void Replace(int containerViewId, Fragment fragment)
         {
             var container = (ViewGroup)activity.FindViewById(containerViewId);
+            if (Added.TryGetValue(containerViewId, out var replaced)) replaced.OnPause();
             Added[containerViewId] = fragment;
             fragment.Activity = activity;
             fragment.OnCreate(null);

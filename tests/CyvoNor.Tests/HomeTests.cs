@@ -27,6 +27,17 @@ namespace CyvoNor.Tests
             Assert.Contains("image: bitmap 640x320", screen);
             Assert.NotNull(Backend.Users.Single(u => u.Email == CryptorHelper.Encrypt("operator2@cyvonor.example", CryptorHelper.key, true)).LastAccessDate);
 
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("refresh home_swipeRefreshLayout"));
+            ServerDown(false);
+            Assert.Contains("== CompleteFollowUpActivity", Do("tap home_logInProgressList 0 btnEdit"));
+            Do("back");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("nav nav_home"));
+            ServerDown(false);
+            Do("refresh home_swipeRefreshLayout");
+            Assert.Equal(Backend.Complaints.Count(c => c.StatusName == "UnCompleted"), Column("home_logUnCompletedList", Resource.Id.LogComplainID).Count);
+
             Assert.Contains("== LogSearchResultActivity", Do("tap probUnCompletedCount"));
             var expected = Backend.Complaints.Where(c => c.TypeId == 1 && c.StatusName == "UnCompleted").Select(c => c.LogComplainID);
             Assert.Equal(expected.OrderBy(id => id), Column("log_recyclerview", Resource.Id.LogComplainID).OrderBy(id => id));
@@ -44,8 +55,13 @@ namespace CyvoNor.Tests
         public void ReporterInputsAProblem()
         {
             LogIn("reporter@cyvonor.example", "rep123");
+            Do("network off");
             Do("nav nav_input_problem");
+            Do("network on");
             Assert.Equal(ViewStates.Gone, View<Spinner>("kategoriSpinner").Visibility);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap submitBtn"));
+            ServerDown(false);
             Do("tap submitBtn");
             Assert.Equal("Subject tidak boleh kosong", View<TextInputLayout>("etSubjectLayout").Error);
 
@@ -64,6 +80,15 @@ namespace CyvoNor.Tests
         public void OperatorInputsARequestWithItsCategory()
         {
             LogIn("operator1@cyvonor.example", "opr111");
+            Do("network off");
+            Do("nav nav_input_request");
+            Do("network on");
+            Do("type etSubject Akses printer lantai 3");
+            Do("type etDescription Printer baru di lantai 3");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap submitBtn"));
+            ServerDown(false);
+            Assert.Contains("toast: Kategori Tidak Boleh Kosong", Do("tap submitBtn"));
             Do("nav nav_input_request");
             Do("type etSubject Akses printer lantai 3");
             Do("type etDescription Printer baru di lantai 3");
