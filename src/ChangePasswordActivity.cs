@@ -65,34 +65,40 @@ namespace CyvoNor
                     password = CryptorHelper.GetMd5Hash(md5Hash, txtNewPassword.Text);
                 }
 
-                using (HttpClient client = new HttpClient())
+                try
                 {
-                    var inputData = new SignUpVM
+                    using (HttpClient client = new HttpClient())
                     {
-                        email = email,
-                        password = password
-                    };
-                    var content = new StringContent(JsonConvert.SerializeObject(inputData), Encoding.UTF8, "application/json");
-                    string uri = $"http://api.example/api/Data/ChangePassword";
-                    HttpResponseMessage response = await client.PostAsync(uri, content);
-                    response.EnsureSuccessStatusCode();
+                        var inputData = new SignUpVM
+                        {
+                            email = email,
+                            password = password
+                        };
+                        var content = new StringContent(JsonConvert.SerializeObject(inputData), Encoding.UTF8, "application/json");
+                        string uri = $"http://api.example/api/Data/ChangePassword";
+                        HttpResponseMessage response = await client.PostAsync(uri, content);
+                        response.EnsureSuccessStatusCode();
 
-                    string result = await response.Content.ReadAsStringAsync();
-                    var test = result;
-                    if (test.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Password Changed", ToastLength.Long).Show();
-                        Finish();
-                    }
-                    else
-                    {
-                        String message = test.Split('|').Last();
-                        Toast.MakeText(this, message, ToastLength.Long).Show();
+                        string result = await response.Content.ReadAsStringAsync();
+                        var test = result;
+                        if (test.Split('|').Last() == "\"1\"")
+                        {
+                            Toast.MakeText(this, "Password Changed", ToastLength.Long).Show();
+                            var i = new Intent(this, typeof(HomeActivity));
+                            StartActivity(i);
+                            Finish();
+                        }
+                        else
+                        {
+                            String message = test.Split('|').Last();
+                            Toast.MakeText(this, message, ToastLength.Long).Show();
+                        }
                     }
                 }
-                var i = new Intent(this, typeof(HomeActivity));
-                StartActivity(i);
-                Finish();
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                }
             };
         }
     }

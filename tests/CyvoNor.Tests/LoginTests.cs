@@ -58,7 +58,12 @@ namespace CyvoNor.Tests
 
             Do("type txtNewPassword abc123");
             Do("type txtConfirmNewPassword abc123");
+            ServerDown(true);
             string screen = Do("tap btnChangePassword");
+            Assert.Contains("toast: ", screen);
+            Assert.Contains("== ChangePasswordActivity", screen);
+            ServerDown(false);
+            screen = Do("tap btnChangePassword");
             Assert.Contains("toast: Password Changed", screen);
             Assert.Contains("== HomeActivity", screen);
             var user = Backend.Users.Single(u => u.Email == CryptorHelper.Encrypt("newuser@cyvonor.example", CryptorHelper.key, true));
