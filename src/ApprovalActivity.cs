@@ -3,6 +3,7 @@ using System.Linq;
 using System.Net.Http;
 using System.Security.Cryptography;
 using System.Text;
+using System.Threading.Tasks;
 
 using Android.App;
 using Android.Content;
@@ -32,7 +33,7 @@ namespace CyvoNor
         JsonValue json;
         Toolbar mToolbar;
         string LogComplainID, JenisApproval;
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
 
@@ -86,20 +87,28 @@ namespace CyvoNor
             json = new JsonObject();
             mApprovalData = new ApprovalVM();
 
-            if (JenisApproval == "Outstanding")
+            try
             {
-                AddApprovalOutstandingData();
-                txtTargetDate.Text = mApprovalData.TargetDate;
-                txtTargetReason.Text = mApprovalData.ReasonOutstanding;
-                txtInputByUser.Text = CryptorHelper.Decrypt(mApprovalData.CreatedBy, CryptorHelper.key, true);
-                txtInputByDate.Text = mApprovalData.CreatedDate;
-            }
-            else
-            {
-                AddApprovalEksternalData();
+                if (JenisApproval == "Outstanding")
+                {
+                    await AddApprovalOutstandingData();
+                    txtTargetDate.Text = mApprovalData.TargetDate;
+                    txtTargetReason.Text = mApprovalData.ReasonOutstanding;
+                    txtInputByUser.Text = CryptorHelper.Decrypt(mApprovalData.CreatedBy, CryptorHelper.key, true);
+                    txtInputByDate.Text = mApprovalData.CreatedDate;
+                }
+                else
+                {
+                    await AddApprovalEksternalData();
 
-                //hide for pengaduan ekternal
-                lnyrKepadaDate.Visibility = ViewStates.Gone;
+                    //hide for pengaduan ekternal
+                    lnyrKepadaDate.Visibility = ViewStates.Gone;
+                }
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                return;
             }
             mApprovalData.LogComplainID = LogComplainID;
             txtLogComplainID.Text = LogComplainID;
@@ -107,10 +116,11 @@ namespace CyvoNor
             txtRequestByName.Text = CryptorHelper.Decrypt(mApprovalData.RequestBy_Name, CryptorHelper.key, true);
             txtInstansi.Text = mApprovalData.Biro;
             txtFollowUpName.Text = CryptorHelper.Decrypt(mApprovalData.FollowUpBy_Name, CryptorHelper.key, true);
-            txtFollowUpDate.Text = DateTime.Parse(mApprovalData.ComplainDateTime).Date.ToString();
-            txtFollowUpTime.Text = DateTime.Parse(mApprovalData.ComplainDateTime).TimeOfDay.ToString();
-            txtCompleteDate.Text = DateTime.Parse(mApprovalData.FollowUpDateTime).Date.ToString();
-            txtCompleteTime.Text = DateTime.Parse(mApprovalData.FollowUpDateTime).TimeOfDay.ToString();
+            txtFollowUpDate.Text = DateTime.Parse(mApprovalData.FollowUpDateTime).Date.ToString();
+            txtFollowUpTime.Text = DateTime.Parse(mApprovalData.FollowUpDateTime).TimeOfDay.ToString();
+            //not completed yet: no completion time
+            txtCompleteDate.Text = String.IsNullOrEmpty(mApprovalData.CompletedDateTime) ? "-" : DateTime.Parse(mApprovalData.CompletedDateTime).Date.ToString();
+            txtCompleteTime.Text = String.IsNullOrEmpty(mApprovalData.CompletedDateTime) ? "-" : DateTime.Parse(mApprovalData.CompletedDateTime).TimeOfDay.ToString();
             txtProblemCathegory.Text = mApprovalData.ProblemCategoryName;
             txtSubject.Text = mApprovalData.Subject;
             txtProblemDescription.Text = mApprovalData.ProblemDescription;
@@ -133,27 +143,35 @@ namespace CyvoNor
             }
             btnApprove.Click += async (object c, EventArgs e) =>
             {
+                putApproval.Approved = true;
                 putApproval.noteapproval = txtApprovalNote.Text;
-                using (HttpClient client = new HttpClient())
+                try
                 {
-                    var content = new StringContent(JsonConvert.SerializeObject(putApproval), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync(uri, content);
-                    response.EnsureSuccessStatusCode();
+                    using (HttpClient client = new HttpClient())
+                    {
+                        var content = new StringContent(JsonConvert.SerializeObject(putApproval), Encoding.UTF8, "application/json");
+                        HttpResponseMessage response = await client.PostAsync(uri, content);
+                        response.EnsureSuccessStatusCode();
 
-                    string result = await response.Content.ReadAsStringAsync();
-                    var test = result;
-                    if (test.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Approve Berhasil", ToastLength.Long).Show();
-                        var i = new Intent(this, typeof(HomeActivity));
-                        StartActivity(i);
-                        Finish();
+                        string result = await response.Content.ReadAsStringAsync();
+                        var test = result;
+                        if (test.Split('|').Last() == "\"1\"")
+                        {
+                            Toast.MakeText(this, "Approve Berhasil", ToastLength.Long).Show();
+                            var i = new Intent(this, typeof(HomeActivity));
+                            StartActivity(i);
+                            Finish();
+                        }
+                        else
+                        {
+                            String message = test.Split('|').Last();
+                            Toast.MakeText(this, message, ToastLength.Long).Show();
+                        }
                     }
-                    else
-                    {
-                        String message = test.Split('|').Last();
-                        Toast.MakeText(this, message, ToastLength.Long).Show();
-                    }
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
             };
 
@@ -161,34 +179,41 @@ namespace CyvoNor
             {
                 putApproval.Approved = false;
                 putApproval.noteapproval = txtApprovalNote.Text;
-                using (HttpClient client = new HttpClient())
+                try
                 {
-                    var content = new StringContent(JsonConvert.SerializeObject(putApproval), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync(uri, content);
-                    response.EnsureSuccessStatusCode();
+                    using (HttpClient client = new HttpClient())
+                    {
+                        var content = new StringContent(JsonConvert.SerializeObject(putApproval), Encoding.UTF8, "application/json");
+                        HttpResponseMessage response = await client.PostAsync(uri, content);
+                        response.EnsureSuccessStatusCode();
 
-                    string result = await response.Content.ReadAsStringAsync();
-                    var test = result;
-                    if (test.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Decline Berhasil", ToastLength.Long).Show();
-                        var i = new Intent(this, typeof(HomeActivity));
-                        StartActivity(i);
-                        Finish();
+                        string result = await response.Content.ReadAsStringAsync();
+                        var test = result;
+                        if (test.Split('|').Last() == "\"1\"")
+                        {
+                            Toast.MakeText(this, "Decline Berhasil", ToastLength.Long).Show();
+                            var i = new Intent(this, typeof(HomeActivity));
+                            StartActivity(i);
+                            Finish();
+                        }
+                        else
+                        {
+                            String message = test.Split('|').Last();
+                            Toast.MakeText(this, message, ToastLength.Long).Show();
+                        }
                     }
-                    else
-                    {
-                        String message = test.Split('|').Last();
-                        Toast.MakeText(this, message, ToastLength.Long).Show();
-                    }
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
             };
         }
 
-        private void AddApprovalEksternalData()
+        private async Task AddApprovalEksternalData()
         {
             json =
-                GetData($"http://api.example/api/Approval/GetApprovalToEksternalDetail?LogComplainId={LogComplainID}").Result;
+                await GetData($"http://api.example/api/Approval/GetApprovalToEksternalDetail?LogComplainId={LogComplainID}");
             mApprovalData.LogComplainID = (string) json["LogComplainID"];
             mApprovalData.RequestBy_Name = (string) json["RequestBy_Name"];
             mApprovalData.Biro = (string) json["Biro"];
@@ -204,10 +229,10 @@ namespace CyvoNor
             mApprovalData.AskedBy = (string) json["AskedBy"];
         }
 
-        private void AddApprovalOutstandingData()
+        private async Task AddApprovalOutstandingData()
         {
             json =
-                GetData($"http://api.example/api/Approval/GetApprovalOutstandingDetail?LogComplainId={LogComplainID}").Result;
+                await GetData($"http://api.example/api/Approval/GetApprovalOutstandingDetail?LogComplainId={LogComplainID}");
             mApprovalData.LogComplainID = (string) json["LogComplainID"];
             mApprovalData.RequestBy_Name = (string) json["RequestBy_Name"];
             mApprovalData.Biro = (string) json["Biro"];

@@ -162,7 +162,12 @@ namespace CyvoNor.Tests
             Assert.Equal("LOG-0007", Text("txtLogComplainID"));
             Assert.Equal("Menunggu penambahan memori server", Text("txtTargetReason"));
             Assert.Equal("Oscar Operator", Text("txtAskedBy"));
+            Assert.Equal(Log("LOG-0007").FollowUpDateTime.Value.TimeOfDay.ToString(), Text("txtFollowUpTime"));
+            Assert.Equal("-", Text("txtCompleteTime"));
             Do("type txtApprovalNote Silakan lanjut");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap btnReject"));
+            ServerDown(false);
             string screen = Do("tap btnApprove");
             Assert.Contains("toast: Approve Berhasil", screen);
             Assert.Contains("== HomeActivity", screen);
@@ -170,6 +175,10 @@ namespace CyvoNor.Tests
             Assert.Null(Log("LOG-0007").JenisApproval);
             Assert.Equal("Silakan lanjut", Log("LOG-0007").NoteApproval);
 
+            ServerDown(true);
+            Assert.Contains("toast: ", Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0008")} btnEdit"));
+            ServerDown(false);
+            Do("back");
             Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0008")} btnEdit");
             Assert.Equal("Pengadaan toner", Text("txtSubject"));
             Assert.Equal(ViewStates.Gone, View<LinearLayout>("lnyrKepadaDate").Visibility);
