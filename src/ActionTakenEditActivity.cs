@@ -32,7 +32,7 @@ namespace CyvoNor
         private List<string> arrayJenisLog;
         private ArrayAdapter<string> jenisLogAdapter;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.ActionTakenEdit);
@@ -61,7 +61,7 @@ namespace CyvoNor
 
             //Initialize Kategori Spinner
             Spinner kategori = FindViewById<Spinner>(Resource.Id.ATEKategori);
-            InitializeSpinner(kategori, arrayKategori, "kategori_name", "http://service.example/api/Data/GetCategory/1", kategoriAdapter);
+            await InitializeSpinner(kategori, arrayKategori, "kategori_name", "http://service.example/api/Data/GetCategory/1", kategoriAdapter);
 
             //Initialize Edit Text
             TextInputEditText keyword = FindViewById<TextInputEditText>(Resource.Id.ATEKeyword);
@@ -92,50 +92,64 @@ namespace CyvoNor
 
             btnSubmitEdit.Click += async (sender, e) =>
             {
-                using (var HttpClient = new HttpClient())
+                try
                 {
-                    var model = new ActionTakenVM()
+                    using (var HttpClient = new HttpClient())
                     {
-                        Pk_MsDirectoryAT_ID = data.Pk_MsDirectoryAT_ID,
-                        Keyword = keyword.Text,
-                        ActionTaken = actionTaken.Text,
-                        Fk_TipeDataID = (jenisLog.SelectedItemPosition + 1).ToString(),
-                        ProblemCategoryName = kategori.SelectedItem.ToString()
-                    };
+                        var model = new ActionTakenVM()
+                        {
+                            Pk_MsDirectoryAT_ID = data.Pk_MsDirectoryAT_ID,
+                            Keyword = keyword.Text,
+                            ActionTaken = actionTaken.Text,
+                            Fk_TipeDataID = (jenisLog.SelectedItemPosition + 1).ToString(),
+                            ProblemCategoryName = kategori.SelectedItem.ToString()
+                        };
 
-                    var json = JsonConvert.SerializeObject(model);
-                    var stringContent = new StringContent(json, UnicodeEncoding.UTF8, "application/json");
-                    var url = "http://service.example/api/ActionTaken/PutActionTaken";
+                        var json = JsonConvert.SerializeObject(model);
+                        var stringContent = new StringContent(json, UnicodeEncoding.UTF8, "application/json");
+                        var url = "http://service.example/api/ActionTaken/PutActionTaken";
 
-                    var response = await HttpClient.PostAsync(url, stringContent);
-                    response.EnsureSuccessStatusCode();
-                    var getToken = await response.Content.ReadAsStringAsync();
+                        var response = await HttpClient.PostAsync(url, stringContent);
+                        response.EnsureSuccessStatusCode();
+                        var getToken = await response.Content.ReadAsStringAsync();
 
-                    if (getToken.Split('|').Last() == "\"1\"")
-                    {
-                        Toast.MakeText(this, "Edit Berhasil", ToastLength.Long).Show();
+                        if (getToken.Split('|').Last() == "\"1\"")
+                        {
+                            Toast.MakeText(this, "Edit Berhasil", ToastLength.Long).Show();
+                        }
+                        else
+                        {
+                            var msg = getToken.Split('|').Last();
+                            Toast.MakeText(this, msg, ToastLength.Long).Show();
+                        }
                     }
-                    else
-                    {
-                        var msg = getToken.Split('|').Last();
-                        Toast.MakeText(this, msg, ToastLength.Long).Show();
-                    }
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
 
             };
         }
 
-        public void InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
+        public async Task InitializeSpinner(Spinner spinner, List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
         {
             spinner.ItemSelected += spinner_ItemSelected;
 
-            var jsonResult = GetData(url).Result;
-
             array = new List<string>();
 
-            for (var i = 0; i < jsonResult.Count; i++)
+            try
             {
-                array.Add(jsonResult[i][column]);
+                var jsonResult = await GetData(url);
+
+                for (var i = 0; i < jsonResult.Count; i++)
+                {
+                    array.Add(jsonResult[i][column]);
+                }
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
 
             arrayKategori = array;

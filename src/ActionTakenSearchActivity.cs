@@ -31,7 +31,7 @@ namespace CyvoNor
         private List<string> arraySearchBy;
         private ArrayAdapter<string> searchByAdapter;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.ActionTakenSearch);
@@ -45,7 +45,7 @@ namespace CyvoNor
             //Initialize FilterByKategori
             Spinner filterByKategori = FindViewById<Spinner>(Resource.Id.FilterByKategori);
             arrayFilterByKategori = new List<string>();
-            InitializeSpinner(filterByKategori, arrayFilterByKategori, "kategori_name", "http://service.example/api/Data/GetCategory/1", filterByKategoriAdapter);
+            await InitializeSpinner(filterByKategori, arrayFilterByKategori, "kategori_name", "http://service.example/api/Data/GetCategory/1", filterByKategoriAdapter);
 
             //Initialize FilterByJenisLog
             Spinner filterByJenisLog = FindViewById<Spinner>(Resource.Id.FilterByJenisLog);
@@ -99,17 +99,24 @@ namespace CyvoNor
         };
         }
 
-        public void InitializeSpinner(Spinner spinner,List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
+        public async Task InitializeSpinner(Spinner spinner,List<string> array, string column, string url, ArrayAdapter<string> spinnerAdapter)
         {
             spinner.ItemSelected += spinner_ItemSelected;
 
-            var jsonResult = GetData(url).Result;
-
             array = new List<string>();
             array.Add("All");
-            for (var i = 0; i < jsonResult.Count; i++)
+            try
             {
-                array.Add(jsonResult[i][column]);
+                var jsonResult = await GetData(url);
+
+                for (var i = 0; i < jsonResult.Count; i++)
+                {
+                    array.Add(jsonResult[i][column]);
+                }
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
 
             arrayFilterByKategori = array;

@@ -39,9 +39,11 @@ namespace CyvoNor
         private SearchConditionVM data;
         private List<ActionTakenVM> ATData;
         private int page = 1;
+        private bool loading;
+        private bool lastPage;
         private JsonValue json;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.ActionTakenSearchResult);
@@ -67,7 +69,7 @@ namespace CyvoNor
             mATSwipeRefreshLayout.Refresh += RefreshLayout_Refresh;
 
             json = new JsonObject();
-            AddATData();
+            await AddATData();
 
             mATSwipeRefreshLayout.SetEnabled(false);
             mATSwipeRefreshLayout.Refreshing = false;
@@ -83,16 +85,22 @@ namespace CyvoNor
                 emptyView.Visibility = ViewStates.Gone;
             }
 
-            recyclerViewOnScrollListener.LoadMoreEvent += (sender, e) =>
+            recyclerViewOnScrollListener.LoadMoreEvent += async (sender, e) =>
             {
+                //one load at a time, and none after an empty page
+                if (loading || lastPage)
+                {
+                    return;
+                }
                 page = page + 1;
                 ATData = new List<ActionTakenVM>();
-                AddATData();
+                await AddATData();
             };
         }
 
-        private async void AddATData()
+        private async Task AddATData()
         {
+            loading = true;
             using (var HttpClient = new HttpClient())
             {
                 var model = new SearchConditionVM()
@@ -108,26 +116,35 @@ namespace CyvoNor
                 var stringContent = new StringContent(jsondata, UnicodeEncoding.UTF8, "application/json");
                 var url = "http://service.example/api/ActionTaken/SearchActionTaken?page=" + page.ToString();
 
-                var response = HttpClient.PostAsync(url, stringContent).Result;
-                response.EnsureSuccessStatusCode();
-                var getToken = response.Content.ReadAsStringAsync().Result;
-
-                ATData = JsonConvert.DeserializeObject<List<ActionTakenVM>>(getToken);
-
-                for (int i = 0; i < ATData.Count; i++)
+                try
                 {
-                    mATData.Add(new ActionTakenVM
-                    {
-                        Keyword = ATData[i].Keyword,
-                        ProblemCategoryName = ATData[i].ProblemCategoryName,
-                        ActionTaken = ATData[i].ActionTaken,
-                        CategoryProblem_ID = ATData[i].CategoryProblem_ID,
-                        Pk_MsDirectoryAT_ID = ATData[i].Pk_MsDirectoryAT_ID
-                    });
-                }
+                    var response = await HttpClient.PostAsync(url, stringContent);
+                    response.EnsureSuccessStatusCode();
+                    var getToken = await response.Content.ReadAsStringAsync();
 
-                mATRecyclerView.GetAdapter().NotifyDataSetChanged();
+                    ATData = JsonConvert.DeserializeObject<List<ActionTakenVM>>(getToken);
+                    lastPage = !ATData.Any();
+
+                    for (int i = 0; i < ATData.Count; i++)
+                    {
+                        mATData.Add(new ActionTakenVM
+                        {
+                            Keyword = ATData[i].Keyword,
+                            ProblemCategoryName = ATData[i].ProblemCategoryName,
+                            ActionTaken = ATData[i].ActionTaken,
+                            CategoryProblem_ID = ATData[i].CategoryProblem_ID,
+                            Pk_MsDirectoryAT_ID = ATData[i].Pk_MsDirectoryAT_ID
+                        });
+                    }
+
+                    mATRecyclerView.GetAdapter().NotifyDataSetChanged();
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                }
             }
+            loading = false;
         }
 
         private async Task<JsonValue> GetData(string url)
@@ -158,14 +175,22 @@ namespace CyvoNor
         {
             AlertDialog alert = new AlertDialog.Builder(this, Resource.Style.MyAlertDialogTheme).Create();
             alert.SetMessage("Are you sure you want to delete this data?");
-            alert.SetButton("OK", (c, ev) =>
+            alert.SetButton("OK", async (c, ev) =>
             {
-                json = GetData("http://service.example/api/ActionTaken/DeleteActionTaken?Pk_MsDirectoryAT_ID=" + mATData[position].Pk_MsDirectoryAT_ID).Result;
-                mATData.Clear();
-                page = 1;
-                AddATData();
-                mATRecyclerView.GetAdapter().NotifyDataSetChanged();
-                Toast.MakeText(this, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                try
+                {
+                    json = await GetData("http://service.example/api/ActionTaken/DeleteActionTaken?Pk_MsDirectoryAT_ID=" + mATData[position].Pk_MsDirectoryAT_ID);
+                    mATData.Clear();
+                    page = 1;
+                    lastPage = false;
+                    await AddATData();
+                    mATRecyclerView.GetAdapter().NotifyDataSetChanged();
+                    Toast.MakeText(this, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                }
             });
             alert.Show();
         }
@@ -189,7 +214,8 @@ namespace CyvoNor
         {
             mATData.Clear();
             page = 1;
-            AddATData();
+            lastPage = false;
+            AddATData().Wait();
             mATRecyclerView.GetAdapter().NotifyDataSetChanged();
             System.Threading.Thread.Sleep(1500);
         }

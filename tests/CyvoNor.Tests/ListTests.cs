@@ -153,6 +153,13 @@ namespace CyvoNor.Tests
             Do("type ATEKeyword Kabel LAN longgar");
             Assert.Contains("toast: Edit Berhasil", Do("tap ATEBtnSubmitEdit"));
             Assert.Equal("Kabel LAN longgar", edited.Keyword);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap ATEBtnSubmitEdit"));
+            Do("back");
+            Assert.Contains("toast: ", Do("tap prRecyclerView 0 btnEdit"));
+            Do("back");
+            Assert.Contains("toast: ", Do("menu atSearch"));
+            ServerDown(false);
 
             Do("back");
             Do("menu atSearch");
@@ -161,6 +168,11 @@ namespace CyvoNor.Tests
             Assert.Contains("== ActionTakenSearchResultActivity", Do("tap btnSearch"));
             Assert.Contains("Kabel LAN longgar", Column("ATRecyclerView", Resource.Id.Keyword));
             Assert.All(Column("ATRecyclerView", Resource.Id.Keyword), k => Assert.Contains("LAN", k));
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll ATRecyclerView"));
+            Do("tap ATRecyclerView 0 txtDelete");
+            Assert.DoesNotContain("Dihapus", Do("dialog OK"));
+            ServerDown(false);
 
             deleted = Column("ATRecyclerView", Resource.Id.Keyword)[0];
             Assert.Contains("dialog: \"Are you sure you want to delete this data?\"", Do("tap ATRecyclerView 0 txtDelete"));
