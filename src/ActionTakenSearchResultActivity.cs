@@ -141,6 +141,8 @@ namespace CyvoNor
                 }
                 catch (Exception ex)
                 {
+                    //this page did not load: the next load asks for it again
+                    page = page - 1;
                     Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
             }

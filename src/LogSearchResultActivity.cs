@@ -45,10 +45,11 @@ namespace CyvoNor
 
         JsonValue json;
         private int page = 1;
+        private bool loading;
         int UserMaxLogPage;
         int SearchMaxLogPage;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.ShowLog);
@@ -82,7 +83,7 @@ namespace CyvoNor
 
             logData = new List<LogVM>();
 
-            AddLogData();
+            await AddLogData();
 
             mLogSwipeRefreshLayout.SetEnabled(false);
             mLogSwipeRefreshLayout.Refreshing = false;
@@ -100,19 +101,27 @@ namespace CyvoNor
                 emptyView.Visibility = ViewStates.Gone;
             }
 
-            SearchMaxLogPage = GetSearchMaxLogPage();
-            scrollListener.LoadMoreEvent += (object sender, EventArgs e) => {
+            try
+            {
+                SearchMaxLogPage = await GetSearchMaxLogPage();
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+            }
+            scrollListener.LoadMoreEvent += async (object sender, EventArgs e) => {
 
-                if (page < SearchMaxLogPage)
+                //one load at a time
+                if (page < SearchMaxLogPage && !loading)
                 {
                     page = page + 1;
-                    AddLogData();
+                    await AddLogData();
                 }
             };
 
         }
 
-        private int GetSearchMaxLogPage()
+        private async Task<int> GetSearchMaxLogPage()
         {
             using (var client = new HttpClient())
             {
@@ -135,17 +144,18 @@ namespace CyvoNor
 
                 string endpoint = "http://logservice.example/api/Log/GetSearchMaxLogPage";
                 //post method
-                var result = client.PostAsync(endpoint, content).Result;
+                var result = await client.PostAsync(endpoint, content);
                 result.EnsureSuccessStatusCode();
-                return JsonConvert.DeserializeObject<int>(result.Content.ReadAsStringAsync().Result);
+                return JsonConvert.DeserializeObject<int>(await result.Content.ReadAsStringAsync());
 
 
 
             }
         }
 
-        private async void AddLogData()
+        private async Task AddLogData()
         {
+            loading = true;
             using (var client = new HttpClient())
             {
                 SearchConditionVM a = new SearchConditionVM //data
@@ -169,18 +179,28 @@ namespace CyvoNor
 
                 string SearchMaxLogPage = "http://logservice.example/api/Log/SearchLogComplain?" + "page=" + page;
                 //post method
-                var result = client.PostAsync(SearchMaxLogPage, content).Result;
-                result.EnsureSuccessStatusCode();
+                try
+                {
+                    var result = await client.PostAsync(SearchMaxLogPage, content);
+                    result.EnsureSuccessStatusCode();
 
 
-                string x = result.Content.ReadAsStringAsync().Result;
-                logData = JsonConvert.DeserializeObject<List<LogVM>>(x);
+                    string x = await result.Content.ReadAsStringAsync();
+                    logData = JsonConvert.DeserializeObject<List<LogVM>>(x);
 
 
 
-                mLogData.AddRange(logData);
-                mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
+                    mLogData.AddRange(logData);
+                    mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
+                }
+                catch (Exception ex)
+                {
+                    //this page did not load: the next load asks for it again
+                    page = page - 1;
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                }
             }
+            loading = false;
         }
 
         private async Task<JsonValue> GetData(string url)
@@ -194,11 +214,20 @@ namespace CyvoNor
             }
         }
 
-        private void OnEditItemClick(object sender, int position)
+        private async void OnEditItemClick(object sender, int position)
         {
             if (mLogData[position].StatusName == "Completed")
             {
-                var json = JsonConvert.DeserializeObject<string>(this.GetData("http://logservice.example/api/Rating/IsRated?LogComplainID=" + mLogData[position].LogComplainID).Result.ToString());
+                string json;
+                try
+                {
+                    json = JsonConvert.DeserializeObject<string>((await this.GetData("http://logservice.example/api/Rating/IsRated?LogComplainID=" + mLogData[position].LogComplainID)).ToString());
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                    return;
+                }
 
                 var activity2 = new Intent(this, typeof(RateNowActivity));
                 activity2.PutExtra("LogComplainID", mLogData[position].LogComplainID);
@@ -240,20 +269,27 @@ namespace CyvoNor
             if (mLogData[position].StatusName == "UnCompleted")
             {
                 alert.SetMessage("Are you sure you want to delete this data?");
-                alert.SetButton("OK", (c, ev) =>
+                alert.SetButton("OK", async (c, ev) =>
                 {
                     JsonObject jsonDoc = new JsonObject();
 
 
-                    JsonValue response = Delete("http://logservice.example/api/Log/DeleteLogComplain?logComplainId=" + mLogData[position].LogComplainID).Result;
+                    try
+                    {
+                        JsonValue response = await Delete("http://logservice.example/api/Log/DeleteLogComplain?logComplainId=" + mLogData[position].LogComplainID);
 
 
-                    mLogData.Clear();
-                    page = 1;
-                    AddLogData();
-                    mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
+                        mLogData.Clear();
+                        page = 1;
+                        await AddLogData();
+                        mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
 
-                    Toast.MakeText(this, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                        Toast.MakeText(this, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                    }
+                    catch (Exception ex)
+                    {
+                        Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
+                    }
                 });
                 alert.Show();
             }
@@ -341,7 +377,7 @@ namespace CyvoNor
         {
             mLogData.Clear();
             page = 1;
-            AddLogData();//get data be APi
+            AddLogData().Wait();//get data be APi
         }
 
         public class XamarinRecyclerViewOnScrollListener : Android.Support.V7.Widget.RecyclerView.OnScrollListener

@@ -78,6 +78,9 @@ namespace CyvoNor.Tests
             Do("type Keyword reporter@cyvonor.example");
             Do("tap btnSearch");
             Assert.Equal(10, Ids("log_recyclerview").Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll log_recyclerview"));
+            ServerDown(false);
 
             Do("scroll log_recyclerview");
             var rina = Backend.Complaints.Where(c => c.RequestBy_Email == Enc("reporter@cyvonor.example")).Select(c => c.LogComplainID);
@@ -99,6 +102,10 @@ namespace CyvoNor.Tests
             Assert.Contains("You can only delete Uncompleted Log", Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0011")} txtDelete"));
             Do("dialog OK");
             Assert.NotNull(Log("LOG-0011"));
+            ServerDown(true);
+            Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0016")} txtDelete");
+            Assert.DoesNotContain("Dihapus", Do("dialog OK"));
+            ServerDown(false);
             Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0016")} txtDelete");
             Assert.Contains("toast: Data Berhasil Dihapus", Do("dialog OK"));
             Assert.Null(Log("LOG-0016"));
