@@ -78,6 +78,9 @@ namespace CyvoNor.Tests
             Do("type Keyword reporter@cyvonor.example");
             Do("tap btnSearch");
             Assert.Equal(10, Ids("log_recyclerview").Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll log_recyclerview"));
+            ServerDown(false);
 
             Do("scroll log_recyclerview");
             var rina = Backend.Complaints.Where(c => c.RequestBy_Email == Enc("reporter@cyvonor.example")).Select(c => c.LogComplainID);
@@ -99,6 +102,10 @@ namespace CyvoNor.Tests
             Assert.Contains("You can only delete Uncompleted Log", Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0011")} txtDelete"));
             Do("dialog OK");
             Assert.NotNull(Log("LOG-0011"));
+            ServerDown(true);
+            Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0016")} txtDelete");
+            Assert.DoesNotContain("Dihapus", Do("dialog OK"));
+            ServerDown(false);
             Do($"tap log_recyclerview {Row("log_recyclerview", "LOG-0016")} txtDelete");
             Assert.Contains("toast: Data Berhasil Dihapus", Do("dialog OK"));
             Assert.Null(Log("LOG-0016"));
@@ -162,7 +169,12 @@ namespace CyvoNor.Tests
             Assert.Equal("LOG-0007", Text("txtLogComplainID"));
             Assert.Equal("Menunggu penambahan memori server", Text("txtTargetReason"));
             Assert.Equal("Oscar Operator", Text("txtAskedBy"));
+            Assert.Equal(Log("LOG-0007").FollowUpDateTime.Value.TimeOfDay.ToString(), Text("txtFollowUpTime"));
+            Assert.Equal("-", Text("txtCompleteTime"));
             Do("type txtApprovalNote Silakan lanjut");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap btnReject"));
+            ServerDown(false);
             string screen = Do("tap btnApprove");
             Assert.Contains("toast: Approve Berhasil", screen);
             Assert.Contains("== HomeActivity", screen);
@@ -170,6 +182,10 @@ namespace CyvoNor.Tests
             Assert.Null(Log("LOG-0007").JenisApproval);
             Assert.Equal("Silakan lanjut", Log("LOG-0007").NoteApproval);
 
+            ServerDown(true);
+            Assert.Contains("toast: ", Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0008")} btnEdit"));
+            ServerDown(false);
+            Do("back");
             Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0008")} btnEdit");
             Assert.Equal("Pengadaan toner", Text("txtSubject"));
             Assert.Equal(ViewStates.Gone, View<LinearLayout>("lnyrKepadaDate").Visibility);
