@@ -29,6 +29,7 @@ namespace CyvoNor.Fragments
         TextView emptyView;
         System.Json.JsonValue json;
         int page = 1;
+        bool loading, end;
 
         public HomeActivity home;
 
@@ -76,10 +77,24 @@ namespace CyvoNor.Fragments
             mRecyclerView.AddOnScrollListener(OnScrollListener);
             mSwipeRefreshLayout.Refresh += RefreshLayout_Refresh;
 
-            OnScrollListener.LoadMoreEvent += (object sender, EventArgs e) => {
+            OnScrollListener.LoadMoreEvent += async (object sender, EventArgs e) => {
 
+                if (loading || end) return;
+                loading = true;
                 page++;
-                AddHariLiburData();
+                try
+                {
+                    var more = await AddHariLiburData();
+                    end = more.Count == 0;
+                    mData.AddRange(more);
+                    mAdapter.NotifyDataSetChanged();
+                }
+                catch (Exception ex)
+                {
+                    page--;
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                }
+                loading = false;
             };
 
 
@@ -95,6 +110,10 @@ namespace CyvoNor.Fragments
         void Work_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             mSwipeRefreshLayout.Refreshing = false;
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+            }
             if (CheckNetworkConnection.isConnectedToInternet())
             {
                 mRecyclerView.GetAdapter().NotifyDataSetChanged();
@@ -111,17 +130,22 @@ namespace CyvoNor.Fragments
 
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mData.Clear();
                 page = 1;
-                AddHariLiburData();
+                loading = end = false;
+                var data = AddHariLiburData().Result;
+                Activity.RunOnUiThread(() =>
+                {
+                    mData.Clear();
+                    mData.AddRange(data);
+                });
 
             }
         }
 
-        private void AddHariLiburData()
+        private async Task<List<HariLibur>> AddHariLiburData()
         {
-            json = GetData("http://backend.example/api/HariLibur/GetHariLibur?page="+page).Result;
-            mData.AddRange(JsonConvert.DeserializeObject<List<HariLibur>>(json.ToString()));
+            json = await GetData("http://backend.example/api/HariLibur/GetHariLibur?page="+page);
+            return JsonConvert.DeserializeObject<List<HariLibur>>(json.ToString());
         }
 
         async Task<System.Json.JsonValue> GetData(string url)

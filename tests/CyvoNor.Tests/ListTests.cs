@@ -175,6 +175,9 @@ namespace CyvoNor.Tests
             LogIn("operator1@cyvonor.example", "opr111");
             Do("nav nav_hari_libur");
             Assert.Equal(2, Column("hlRecyclerView", Resource.Id.Tanggal).Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll hlRecyclerView"));
+            ServerDown(false);
             Do("menu hlAdd");
             Assert.Contains("toast: Tanggal libur belum diisi", Do("tap btnAddHariLibur"));
             string day = DateTime.Today.AddDays(30).ToString("dd/MM/yyyy");
