@@ -30,6 +30,7 @@ namespace CyvoNor.Fragments
         Context mContext;
         AppPreferences ap;
         int page = 1;
+        bool loading, end;
         System.Json.JsonValue json;
 
         public override void OnCreateOptionsMenu(IMenu menu, MenuInflater inflater)
@@ -83,10 +84,24 @@ namespace CyvoNor.Fragments
             mATAdapter.DeleteItemClick += OnDeleteItemClick;
             mATSwipeRefreshLayout.Refresh += ATRefreshLayout_Refresh;
 
-            OnScrollListener.LoadMoreEvent += (object sender, EventArgs e) => {
+            OnScrollListener.LoadMoreEvent += async (object sender, EventArgs e) => {
 
+                if (loading || end) return;
+                loading = true;
                 page++;
-                AddATData();
+                try
+                {
+                    var more = await AddATData();
+                    end = more.Count == 0;
+                    mATData.AddRange(more);
+                    mATAdapter.NotifyDataSetChanged();
+                }
+                catch (Exception ex)
+                {
+                    page--;
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                }
+                loading = false;
             };
             return view;
         }
@@ -118,12 +133,13 @@ namespace CyvoNor.Fragments
             }
         }
 
-        private void AddATData()
+        private async Task<List<ActionTakenVM>> AddATData()
         {
-            json = GetData("http://backend.example/api/ActionTaken?page=" + page).Result;
+            var data = new List<ActionTakenVM>();
+            json = await GetData("http://backend.example/api/ActionTaken?page=" + page);
             for (var i = 0; i < json.Count; i++)
             {
-                mATData.Add(new ActionTakenVM
+                data.Add(new ActionTakenVM
                 {
                     Keyword = json[i]["Keyword"],
                     ProblemCategoryName = json[i]["ProblemCategoryName"],
@@ -132,6 +148,7 @@ namespace CyvoNor.Fragments
                     Pk_MsDirectoryAT_ID = json[i]["Pk_MsDirectoryAT_ID"]
                 });
             }
+            return data;
         }
 
         async Task<System.Json.JsonValue> GetData(string url)
@@ -166,15 +183,24 @@ namespace CyvoNor.Fragments
 
             AlertDialog alert = new AlertDialog.Builder(Activity, Resource.Style.MyAlertDialogTheme).Create();
             alert.SetMessage("Are you sure you want to delete this data?");
-            alert.SetButton("OK", (c, ev) =>
+            alert.SetButton("OK", async (c, ev) =>
             {
-                System.Json.JsonValue hasil = new System.Json.JsonObject();
-                hasil = Delete("http://backend.example/api/ActionTaken/DeleteActionTaken?Pk_MsDirectoryAT_ID=" + mATData[position].Pk_MsDirectoryAT_ID).Result;
-                mATData.Clear();
-                page = 1;
-                AddATData();
-                mATRecyclerView.GetAdapter().NotifyDataSetChanged();
-                Toast.MakeText(Activity, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                try
+                {
+                    System.Json.JsonValue hasil = new System.Json.JsonObject();
+                    hasil = await Delete("http://backend.example/api/ActionTaken/DeleteActionTaken?Pk_MsDirectoryAT_ID=" + mATData[position].Pk_MsDirectoryAT_ID);
+                    page = 1;
+                    loading = end = false;
+                    var data = await AddATData();
+                    mATData.Clear();
+                    mATData.AddRange(data);
+                    mATRecyclerView.GetAdapter().NotifyDataSetChanged();
+                    Toast.MakeText(Activity, "Data Berhasil Dihapus", ToastLength.Short).Show();
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                }
             });
             alert.Show();
         }
@@ -225,9 +251,14 @@ namespace CyvoNor.Fragments
 
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mATData.Clear();
                 page = 1;
-                AddATData();
+                loading = end = false;
+                var data = AddATData().Result;
+                Activity.RunOnUiThread(() =>
+                {
+                    mATData.Clear();
+                    mATData.AddRange(data);
+                });
 
             }
         }

@@ -139,9 +139,16 @@ namespace CyvoNor.Tests
             LogIn("operator1@cyvonor.example", "opr111");
             Do("nav nav_action_taken");
             Assert.Equal(10, Column("prRecyclerView", Resource.Id.Keyword).Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll prRecyclerView"));
+            ServerDown(false);
             Do("scroll prRecyclerView");
             Assert.Equal(12, Column("prRecyclerView", Resource.Id.Keyword).Count);
 
+            ServerDown(true);
+            Do("tap prRecyclerView 0 txtDelete");
+            Assert.Contains("toast: ", Do("dialog OK"));
+            ServerDown(false);
             string deleted = Column("prRecyclerView", Resource.Id.Keyword)[0];
             Do("tap prRecyclerView 0 txtDelete");
             Assert.Contains("toast: Data Berhasil Dihapus", Do("dialog OK"));
