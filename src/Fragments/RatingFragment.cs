@@ -29,6 +29,7 @@ namespace CyvoNor.Fragments
     public class RatingFragment : Android.Support.V4.App.Fragment
     {
         private int page = 1;
+        bool loading, end;
         public SwipeRefreshLayout mSwipeRefreshLayout;
         RecyclerView mRecyclerView;
         TextView emptyView;
@@ -89,21 +90,49 @@ namespace CyvoNor.Fragments
                 if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
                 {
                     //User Load more content
-                    scrollListener.LoadMoreEvent += (sender, e2) =>
+                    scrollListener.LoadMoreEvent += async (sender, e2) =>
                     {
+                        if (loading || end) return;
+                        loading = true;
                         page++;
 
-                        AddUserRatingData();
+                        try
+                        {
+                            var more = await AddUserRatingData();
+                            end = more.Count == 0;
+                            mRatingData.AddRange(more);
+                            mRatingAdapter.NotifyDataSetChanged();
+                        }
+                        catch (System.Exception ex)
+                        {
+                            page--;
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        }
+                        loading = false;
                     };
                 }
                 else
                 {
                     //Admin Load more content
-                    scrollListener.LoadMoreEvent += (sender, e2) =>
+                    scrollListener.LoadMoreEvent += async (sender, e2) =>
                     {
+                        if (loading || end) return;
+                        loading = true;
                         page++;
 
-                        AddRatingData();
+                        try
+                        {
+                            var more = await AddRatingData();
+                            end = more.Count == 0;
+                            mRatingData.AddRange(more);
+                            mRatingAdapter.NotifyDataSetChanged();
+                        }
+                        catch (System.Exception ex)
+                        {
+                            page--;
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        }
+                        loading = false;
                     };
                 }
 
@@ -111,7 +140,7 @@ namespace CyvoNor.Fragments
             }
             catch (System.Exception ex)
             {
-                Toast.MakeText(Activity, ex.Message, ToastLength.Long);
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
                 return view;
 
             }
@@ -127,13 +156,14 @@ namespace CyvoNor.Fragments
             StartActivity(myIntent);
         }
 
-        private void AddRatingData()
+        private async Task<List<RatingVM>> AddRatingData()
         {
-            json = GetData("http://mobile-api.example/api/Rating/GetLogRating?page=" + page).Result;
+            var data = new List<RatingVM>();
+            json = await GetData("http://mobile-api.example/api/Rating/GetLogRating?page=" + page);
 
             for (int i = 0; i < json.Count; i++)
             {
-                mRatingData.Add(new RatingVM
+                data.Add(new RatingVM
                 {
                     LogComplainID = json[i]["LogComplainID"],
                     RequestBy_Email = json[i]["RequestBy_Email"],
@@ -142,9 +172,10 @@ namespace CyvoNor.Fragments
                     Subject = json[i]["Subject"]
                 });
             }
+            return data;
         }
 
-        private void AddUserRatingData()
+        private async Task<List<RatingVM>> AddUserRatingData()
         {
             using (var client = new HttpClient())
             {
@@ -157,10 +188,10 @@ namespace CyvoNor.Fragments
                 var json = JsonConvert.SerializeObject(entry);
                 var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
                 var url = "http://mobile-api.example/api/Rating/GetUserLogRating?page=" + page;
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content);
                 result.EnsureSuccessStatusCode();
-                string cek = result.Content.ReadAsStringAsync().Result;
-                mRatingData.AddRange(JsonConvert.DeserializeObject<List<RatingVM>>(cek));
+                string cek = await result.Content.ReadAsStringAsync();
+                return JsonConvert.DeserializeObject<List<RatingVM>>(cek);
             }
 
         }
@@ -198,6 +229,10 @@ namespace CyvoNor.Fragments
         private void Work_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             mSwipeRefreshLayout.Refreshing = false;
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+            }
 
             if (CheckNetworkConnection.isConnectedToInternet())
             {
@@ -226,16 +261,22 @@ namespace CyvoNor.Fragments
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mRatingData.Clear();
+                List<RatingVM> data;
                 page = 1;
+                loading = end = false;
                 if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
                 {
-                    AddUserRatingData();
+                    data = AddUserRatingData().Result;
                 }
                 else
                 {
-                    AddRatingData();
+                    data = AddRatingData().Result;
                 }
+                Activity.RunOnUiThread(() =>
+                {
+                    mRatingData.Clear();
+                    mRatingData.AddRange(data);
+                });
             }
         }
 

@@ -119,6 +119,9 @@ namespace CyvoNor.Tests
             LogIn("reporter@cyvonor.example", "rep123");
             Do("nav nav_rating");
             Assert.Equal(new[] { "LOG-0004", "LOG-0002" }, Column("myRatingRecyclerView", Resource.Id.LogComplainID));
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll myRatingRecyclerView"));
+            ServerDown(false);
             Assert.Contains("== RateNowActivity", Do("tap myRatingRecyclerView 0 btnRating"));
             Assert.Equal("LOG-0004", device.Top.Intent.Extras.GetString("LogComplainID"));
             Assert.False(device.Top.Intent.Extras.GetBoolean("IsRated"));
