@@ -29,6 +29,7 @@ namespace CyvoNor.Fragments
     {
 
         private int page = 1;
+        bool loading;
         public View NoConnectionMessageLayout;
         public SwipeRefreshLayout mLogSwipeRefreshLayout;
         RecyclerView mLogRecyclerView;
@@ -109,36 +110,48 @@ namespace CyvoNor.Fragments
                 //Refresh layout
                 mLogSwipeRefreshLayout.Refresh += RefreshLayout_Refresh;
 
-                scrollListener.LoadMoreEvent += (sender, e2) =>
+                scrollListener.LoadMoreEvent += async (sender, e2) =>
                 {
+                    if (loading) return;
+                    loading = true;
 
-                    //Load more content
-                    if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
+                    try
                     {
-                        if (page < UserMaxLogPage)
+                        //Load more content
+                        if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
                         {
-                            page++;
-                            mLogData.AddRange(AddUserLogData());
-                            home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
+                            if (page < UserMaxLogPage)
+                            {
+                                page++;
+                                mLogData.AddRange(await AddUserLogData());
+                                home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
+                            }
                         }
+                        else
+                        {
+                            //Load more operator content
+                            if (page < OperatorMaxLogPage)
+                            {
+                                page++;
+                                mLogData.AddRange(await AddLogData());
+                                home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
+                            }
+                        }
+                        mLogAdapter.NotifyDataSetChanged();
                     }
-                    else
+                    catch (System.Exception ex)
                     {
-                        //Load more operator content
-                        if (page < OperatorMaxLogPage)
-                        {
-                            page++;
-                            AddLogData();
-                            home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
-                        }
+                        page--;
+                        Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
                     }
+                    loading = false;
                 };
 
                 return view;
             }
             catch (System.Exception ex)
             {
-                Toast.MakeText(Activity, ex.Message, ToastLength.Long);
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
                 return view;
 
             }
@@ -164,7 +177,7 @@ namespace CyvoNor.Fragments
             }
         }
 
-        private List<LogVM> AddUserLogData()
+        private async Task<List<LogVM>> AddUserLogData()
         {
             using (var client = new HttpClient())
             {
@@ -176,9 +189,9 @@ namespace CyvoNor.Fragments
                 var json = JsonConvert.SerializeObject(entry);
                 var content = new StringContent(json, System.Text.Encoding.UTF8, "application/json");
                 var url = "http://mobile-api.example/api/Log/GetReporterLogComplain?page=" + page;
-                var result = client.PostAsync(url, content).Result;
+                var result = await client.PostAsync(url, content);
                 result.EnsureSuccessStatusCode();
-                var d = JsonConvert.DeserializeObject<List<LogVM>>(result.Content.ReadAsStringAsync().Result);
+                var d = JsonConvert.DeserializeObject<List<LogVM>>(await result.Content.ReadAsStringAsync());
                 return d;
             }
 
@@ -192,12 +205,12 @@ namespace CyvoNor.Fragments
             return d;
         }
 
-        private void AddLogData()
+        private async Task<List<LogVM>> AddLogData()
         {
-            json = GetData("http://mobile-api.example/api/Log/GetLogComplain?page=" + page).Result;
+            json = await GetData("http://mobile-api.example/api/Log/GetLogComplain?page=" + page);
 
             List<LogVM> d = JsonConvert.DeserializeObject<List<LogVM>>(json.ToString());
-            mLogData.AddRange(d);
+            return d;
 
         }
 
@@ -223,14 +236,23 @@ namespace CyvoNor.Fragments
             }
         }
 
-        void OnEditItemClick(object sender, int position)
+        async void OnEditItemClick(object sender, int position)
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
                 home.NoConnectionMessageLayout.Visibility = ViewStates.Gone;
                 if (mLogData[position].StatusName == "Completed")
                 {
-                    string isRated = JsonConvert.DeserializeObject<string>(GetData("http://mobile-api.example/api/Rating/IsRated?LogComplainID=" + mLogData[position].LogComplainID).Result.ToString());
+                    string isRated;
+                    try
+                    {
+                        isRated = JsonConvert.DeserializeObject<string>((await GetData("http://mobile-api.example/api/Rating/IsRated?LogComplainID=" + mLogData[position].LogComplainID)).ToString());
+                    }
+                    catch (System.Exception ex)
+                    {
+                        Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                        return;
+                    }
                     Intent myIntent = new Intent(Activity, typeof(RateNowActivity));
                     myIntent.PutExtra("LogComplainID", mLogData[position].LogComplainID);
                     if (isRated.Split('|').First() == "1")
@@ -265,7 +287,7 @@ namespace CyvoNor.Fragments
             }
         }
 
-        void OnDeleteItemClick(object sender, int position)
+        async void OnDeleteItemClick(object sender, int position)
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
@@ -273,32 +295,49 @@ namespace CyvoNor.Fragments
                 Android.App.AlertDialog.Builder alert = new Android.App.AlertDialog.Builder(Activity, Resource.Style.MyAlertDialogStyle);
                 Android.App.AlertDialog myAlert = alert.Create();
                 Helper hp = new Helper();
-                if (hp.CheckComplainStatus(mLogData[position].LogComplainID))
+                string id = mLogData[position].LogComplainID;
+                bool unCompleted;
+                try
+                {
+                    unCompleted = await Task.Run(() => hp.CheckComplainStatus(id));
+                }
+                catch (System.Exception ex)
+                {
+                    Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                    return;
+                }
+                if (unCompleted)
                 {
                     myAlert.SetMessage("Are you sure you want to delete this data?");
-                    myAlert.SetButton("OK", (c, ev) =>
+                    myAlert.SetButton("OK", async (c, ev) =>
                     {
-                        JsonValue getJson = new JsonObject();
-                        string url = "http://mobile-api.example/api/Log/DeleteLogComplain?logComplainId=" + mLogData[position].LogComplainID;
-
-                        getJson = GetData(url).Result;
-
-                        mLogData.Clear();
-                        page = 1;
-                        Work_DoWork(null, null);
-                        mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
-
-                        if (!mLogData.Any())
+                        try
                         {
-                            mLogRecyclerView.Visibility = ViewStates.Gone;
-                            emptyView.Visibility = ViewStates.Visible;
+                            JsonValue getJson = new JsonObject();
+                            string url = "http://mobile-api.example/api/Log/DeleteLogComplain?logComplainId=" + id;
+
+                            getJson = await GetData(url);
+
+                            page = 1;
+                            await Task.Run(() => Work_DoWork(null, null));
+                            mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
+
+                            if (!mLogData.Any())
+                            {
+                                mLogRecyclerView.Visibility = ViewStates.Gone;
+                                emptyView.Visibility = ViewStates.Visible;
+                            }
+                            else
+                            {
+                                mLogRecyclerView.Visibility = ViewStates.Visible;
+                                emptyView.Visibility = ViewStates.Gone;
+                            }
+                            Toast.MakeText(Activity, "Data Berhasil Dihapus", ToastLength.Short).Show();
                         }
-                        else
+                        catch (System.Exception ex)
                         {
-                            mLogRecyclerView.Visibility = ViewStates.Visible;
-                            emptyView.Visibility = ViewStates.Gone;
+                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
                         }
-                        Toast.MakeText(Activity, "Data Berhasil Dihapus", ToastLength.Short).Show();
 
                     });
                     myAlert.Show();
@@ -367,6 +406,10 @@ namespace CyvoNor.Fragments
         private void Work_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             mLogSwipeRefreshLayout.Refreshing = false;
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+            }
             if (CheckNetworkConnection.isConnectedToInternet())
             {
                 mLogRecyclerView.GetAdapter().NotifyDataSetChanged();
@@ -394,19 +437,25 @@ namespace CyvoNor.Fragments
         {
             if (CheckNetworkConnection.isConnectedToInternet())
             {
-                mLogData.Clear();
+                List<LogVM> data;
                 page = 1;
+                loading = false;
 
                 if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
                 {
-                    mLogData.AddRange(AddUserLogData());
+                    data = AddUserLogData().Result;
                     UserMaxLogPage = GetUserMaxLogPage();
                 }
                 else
                 {
-                    AddLogData();
+                    data = AddLogData().Result;
                     OperatorMaxLogPage = GetOperatorMaxLogPage();
                 }
+                Activity.RunOnUiThread(() =>
+                {
+                    mLogData.Clear();
+                    mLogData.AddRange(data);
+                });
             }
         }
 

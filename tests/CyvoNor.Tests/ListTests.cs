@@ -35,6 +35,10 @@ namespace CyvoNor.Tests
             LogIn("operator2@cyvonor.example", "opr222");
             Do("nav nav_log");
             Assert.Equal(new[] { "LOG-0016", "LOG-0015" }, Column("myLogRecyclerView", Resource.Id.LogComplainID).Take(2));
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll myLogRecyclerView"));
+            Assert.Contains("toast: ", Do("tap myLogRecyclerView 0 txtDelete"));
+            ServerDown(false);
             Do("scroll myLogRecyclerView");
             Assert.Equal(16, Column("myLogRecyclerView", Resource.Id.LogComplainID).Count);
 
@@ -92,6 +96,9 @@ namespace CyvoNor.Tests
             Assert.Contains("== CompleteFollowUpActivity", Do("tap myLogRecyclerView 5 btnEdit"));
             Do("back");
             Do("scroll myLogRecyclerView");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap myLogRecyclerView 10 btnEdit"));
+            ServerDown(false);
             Assert.Contains("== RateNowActivity", Do("tap myLogRecyclerView 10 btnEdit"));
             Assert.Equal("LOG-0006", device.Top.Intent.Extras.GetString("LogComplainID"));
             Assert.True(device.Top.Intent.Extras.GetBoolean("IsRated"));
