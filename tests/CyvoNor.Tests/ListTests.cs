@@ -35,6 +35,10 @@ namespace CyvoNor.Tests
             LogIn("operator2@cyvonor.example", "opr222");
             Do("nav nav_log");
             Assert.Equal(new[] { "LOG-0016", "LOG-0015" }, Column("myLogRecyclerView", Resource.Id.LogComplainID).Take(2));
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll myLogRecyclerView"));
+            Assert.Contains("toast: ", Do("tap myLogRecyclerView 0 txtDelete"));
+            ServerDown(false);
             Do("scroll myLogRecyclerView");
             Assert.Equal(16, Column("myLogRecyclerView", Resource.Id.LogComplainID).Count);
 
@@ -92,6 +96,9 @@ namespace CyvoNor.Tests
             Assert.Contains("== CompleteFollowUpActivity", Do("tap myLogRecyclerView 5 btnEdit"));
             Do("back");
             Do("scroll myLogRecyclerView");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap myLogRecyclerView 10 btnEdit"));
+            ServerDown(false);
             Assert.Contains("== RateNowActivity", Do("tap myLogRecyclerView 10 btnEdit"));
             Assert.Equal("LOG-0006", device.Top.Intent.Extras.GetString("LogComplainID"));
             Assert.True(device.Top.Intent.Extras.GetBoolean("IsRated"));
@@ -127,6 +134,9 @@ namespace CyvoNor.Tests
             LogIn("reporter@cyvonor.example", "rep123");
             Do("nav nav_rating");
             Assert.Equal(new[] { "LOG-0004", "LOG-0002" }, Column("myRatingRecyclerView", Resource.Id.LogComplainID));
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll myRatingRecyclerView"));
+            ServerDown(false);
             Assert.Contains("== RateNowActivity", Do("tap myRatingRecyclerView 0 btnRating"));
             Assert.Equal("LOG-0004", device.Top.Intent.Extras.GetString("LogComplainID"));
             Assert.False(device.Top.Intent.Extras.GetBoolean("IsRated"));
@@ -147,9 +157,16 @@ namespace CyvoNor.Tests
             LogIn("operator1@cyvonor.example", "opr111");
             Do("nav nav_action_taken");
             Assert.Equal(10, Column("prRecyclerView", Resource.Id.Keyword).Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll prRecyclerView"));
+            ServerDown(false);
             Do("scroll prRecyclerView");
             Assert.Equal(12, Column("prRecyclerView", Resource.Id.Keyword).Count);
 
+            ServerDown(true);
+            Do("tap prRecyclerView 0 txtDelete");
+            Assert.Contains("toast: ", Do("dialog OK"));
+            ServerDown(false);
             string deleted = Column("prRecyclerView", Resource.Id.Keyword)[0];
             Do("tap prRecyclerView 0 txtDelete");
             Assert.Contains("toast: Data Berhasil Dihapus", Do("dialog OK"));
@@ -195,6 +212,9 @@ namespace CyvoNor.Tests
             LogIn("operator1@cyvonor.example", "opr111");
             Do("nav nav_hari_libur");
             Assert.Equal(2, Column("hlRecyclerView", Resource.Id.Tanggal).Count);
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("scroll hlRecyclerView"));
+            ServerDown(false);
             Do("menu hlAdd");
             Assert.Contains("toast: Tanggal libur belum diisi", Do("tap btnAddHariLibur"));
             string day = DateTime.Today.AddDays(30).ToString("dd/MM/yyyy");
