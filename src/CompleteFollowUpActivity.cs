@@ -24,7 +24,7 @@ namespace CyvoNor
         TextInputEditText txtKeyword, txtActionTaken;
         string LogComplainID, JenisApproval;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             LogComplainID = Intent.Extras.GetString("LogComplainID");
@@ -61,7 +61,8 @@ namespace CyvoNor
             Button btnComplete = FindViewById<Button>(Resource.Id.btnComplete);
             mKeywordRecyclerView = FindViewById<RecyclerView>(Resource.Id.keywordRecyclerView);
 
-            var json = GetData("http://logservice.example/api/Log/GetLogComplainDetail?LogComplainID=" + LogComplainID).Result;
+            var json = await DetailScreen.Load(this, "http://logservice.example/api/Log/GetLogComplainDetail?LogComplainID=" + LogComplainID);
+            if (json == null) return;
             var log = JsonConvert.DeserializeObject<LogVM>(json.ToString());
 
             txtLogComplainID.Text = log.LogComplainID;
@@ -73,7 +74,8 @@ namespace CyvoNor
             txtProblemDescription.Text = log.ProblemDescription;
 
             //the action-taken directory's first page
-            mKeywordData = JsonConvert.DeserializeObject<List<ActionTakenVM>>(GetData("http://logservice.example/api/ActionTaken?page=1").Result.ToString());
+            var keywords = await DetailScreen.Load(this, "http://logservice.example/api/ActionTaken?page=1");
+            mKeywordData = keywords == null ? new List<ActionTakenVM>() : JsonConvert.DeserializeObject<List<ActionTakenVM>>(keywords.ToString());
             mKeywordAdapter = new KeywordAdapter(mKeywordData, this);
             mKeywordRecyclerView.SetAdapter(mKeywordAdapter);
             mKeywordRecyclerView.SetLayoutManager(new LinearLayoutManager(this));

@@ -15,7 +15,7 @@ namespace CyvoNor
         Toolbar mToolbar;
         string LogComplainID;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.FollowUp);
@@ -35,7 +35,8 @@ namespace CyvoNor
             TextView txtProblemDescription = FindViewById<TextView>(Resource.Id.txtProblemDescription);
             Button btnFollowUp = FindViewById<Button>(Resource.Id.btnFollowUp);
 
-            var json = GetData("http://logservice.example/api/Log/GetLogComplainDetail?LogComplainID=" + LogComplainID).Result;
+            var json = await DetailScreen.Load(this, "http://logservice.example/api/Log/GetLogComplainDetail?LogComplainID=" + LogComplainID);
+            if (json == null) return;
             var log = JsonConvert.DeserializeObject<LogVM>(json.ToString());
 
             txtLogComplainID.Text = log.LogComplainID;

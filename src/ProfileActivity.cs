@@ -16,7 +16,7 @@ namespace CyvoNor
     {
         Toolbar mToolbar;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.Profile);
@@ -34,25 +34,32 @@ namespace CyvoNor
             TextView txtBiro = FindViewById<TextView>(Resource.Id.txtBiro);
             TextView txtGroupName = FindViewById<TextView>(Resource.Id.txtGroupName);
 
-            using (HttpClient client = new HttpClient())
+            try
             {
-                var content = new StringContent(JsonConvert.SerializeObject(new StringNameVM { string_Name = email }), Encoding.UTF8, "application/json");
-                var response = client.PostAsync("http://api.example/api/Data/GetProfile", content).Result;
-                response.EnsureSuccessStatusCode();
-
-                var profile = JsonConvert.DeserializeObject<SignUpVM>(response.Content.ReadAsStringAsync().Result);
-                if (profile.exception_Message != null)
+                using (HttpClient client = new HttpClient())
                 {
-                    Toast.MakeText(this, profile.exception_Message, ToastLength.Long).Show();
-                    return;
-                }
+                    var content = new StringContent(JsonConvert.SerializeObject(new StringNameVM { string_Name = email }), Encoding.UTF8, "application/json");
+                    var response = await client.PostAsync("http://api.example/api/Data/GetProfile", content);
+                    response.EnsureSuccessStatusCode();
 
-                txtName.Text = DetailScreen.Decrypt(profile.employee_name);
-                txtEmail.Text = DetailScreen.Decrypt(profile.email);
-                txtPhone.Text = profile.phone;
-                txtExtension.Text = profile.extension;
-                txtBiro.Text = profile.biro;
-                txtGroupName.Text = profile.group_name;
+                    var profile = JsonConvert.DeserializeObject<SignUpVM>(await response.Content.ReadAsStringAsync());
+                    if (profile.exception_Message != null)
+                    {
+                        Toast.MakeText(this, profile.exception_Message, ToastLength.Long).Show();
+                        return;
+                    }
+
+                    txtName.Text = DetailScreen.Decrypt(profile.employee_name);
+                    txtEmail.Text = DetailScreen.Decrypt(profile.email);
+                    txtPhone.Text = profile.phone;
+                    txtExtension.Text = profile.extension;
+                    txtBiro.Text = profile.biro;
+                    txtGroupName.Text = profile.group_name;
+                }
+            }
+            catch (Exception ex)
+            {
+                Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
             }
         }
     }

@@ -19,7 +19,7 @@ namespace CyvoNor
         string LogComplainID;
         bool IsRated;
 
-        protected override void OnCreate(Bundle savedInstanceState)
+        protected override async void OnCreate(Bundle savedInstanceState)
         {
             base.OnCreate(savedInstanceState);
             SetContentView(Resource.Layout.RateNow);
@@ -50,7 +50,8 @@ namespace CyvoNor
             TextInputEditText txtCloseNote = FindViewById<TextInputEditText>(Resource.Id.txtCloseNote);
             Button btnSubmit = FindViewById<Button>(Resource.Id.btnSubmit);
 
-            var json = GetData("http://logservice.example/api/Rating/GetRatingDetail?LogComplainID=" + LogComplainID).Result;
+            var json = await DetailScreen.Load(this, "http://logservice.example/api/Rating/GetRatingDetail?LogComplainID=" + LogComplainID);
+            if (json == null) return;
             var rating = JsonConvert.DeserializeObject<RatingVM>(json.ToString());
 
             txtLogComplainID.Text = rating.LogComplainID;

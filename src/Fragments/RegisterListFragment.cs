@@ -69,14 +69,19 @@ namespace CyvoNor.Fragments
             if (CheckNetworkConnection.isConnectedToInternet())
             {
                 Helper hp = new Helper();
-                mRegisterData.Clear();
-                mRegisterData.AddRange(JsonConvert.DeserializeObject<List<RegisterListVM>>(hp.GetData("http://service.example/api/Register/GetRegisterList").Result.ToString()));
+                var registers = JsonConvert.DeserializeObject<List<RegisterListVM>>(hp.GetData("http://service.example/api/Register/GetRegisterList").Result.ToString());
                 var json = hp.GetData("http://service.example/api/Register/GetGroup").Result;
-                mGroupData.Clear();
-                for (var i = 0; i < json.Count; i++)
+                //the adapter reads these lists: refill them on the UI thread
+                Activity.RunOnUiThread(() =>
                 {
-                    mGroupData.Add(json[i]["group_name"]);
-                }
+                    mRegisterData.Clear();
+                    mRegisterData.AddRange(registers);
+                    mGroupData.Clear();
+                    for (var i = 0; i < json.Count; i++)
+                    {
+                        mGroupData.Add(json[i]["group_name"]);
+                    }
+                });
             }
         }
 
@@ -114,12 +119,20 @@ namespace CyvoNor.Fragments
         async void PostChange(string url, int position, string doneMessage)
         {
             string result;
-            using (var client = new HttpClient())
+            try
             {
-                var content = new StringContent(JsonConvert.SerializeObject(mRegisterData[position]), Encoding.UTF8, "application/json");
-                var response = await client.PostAsync(url, content);
-                response.EnsureSuccessStatusCode();
-                result = await response.Content.ReadAsStringAsync();
+                using (var client = new HttpClient())
+                {
+                    var content = new StringContent(JsonConvert.SerializeObject(mRegisterData[position]), Encoding.UTF8, "application/json");
+                    var response = await client.PostAsync(url, content);
+                    response.EnsureSuccessStatusCode();
+                    result = await response.Content.ReadAsStringAsync();
+                }
+            }
+            catch (System.Exception ex)
+            {
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+                return;
             }
 
             if (result.Split('|').Last() == "\"1\"")

@@ -124,6 +124,9 @@ namespace CyvoNor.Tests
             Assert.Equal("Aplikasi error saat login", Text("txtSubject"));
             Assert.Equal("Rina Reporter", Text("txtRequestByName"));
 
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap btnFollowUp"));
+            ServerDown(false);
             string screen = Do("tap btnFollowUp");
             Assert.Contains("toast: Follow Up Berhasil", screen);
             Assert.Contains("== HomeActivity", screen);
@@ -138,6 +141,10 @@ namespace CyvoNor.Tests
         public void OperatorCompletesAComplaintByPickingAKeyword()
         {
             LogIn("operator1@cyvonor.example", "opr111");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0009")} btnEdit"));
+            ServerDown(false);
+            Do("back");
             Assert.Contains("== CompleteFollowUpActivity \"Complete Follow Up\"", Do($"tap home_logInProgressList {Row("home_logInProgressList", "LOG-0009")} btnEdit"));
             Assert.Equal("Jaringan putus-putus", Text("txtSubject"));
             var keywords = View<RecyclerView>("keywordRecyclerView");
@@ -232,6 +239,10 @@ namespace CyvoNor.Tests
         {
             LogIn("operator1@cyvonor.example", "opr111");
             Do("nav nav_log");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do($"tap myLogRecyclerView {Row("myLogRecyclerView", "LOG-0016")} RequestBy_Name"));
+            ServerDown(false);
+            Do("back");
             Assert.Contains("== ProfileActivity \"Profile\"", Do($"tap myLogRecyclerView {Row("myLogRecyclerView", "LOG-0016")} RequestBy_Name"));
             Assert.Equal("Rina Reporter", Text("txtName"));
             Assert.Equal("reporter@cyvonor.example", Text("txtEmail"));

@@ -24,6 +24,9 @@ namespace CyvoNor.Tests
             Assert.Contains("TextView #employee_name \"Paul Pending\"", screen);
 
             Do("select AssignGroup SOC 2");
+            ServerDown(true);
+            Assert.Contains("toast: ", Do("tap rlRecyclerView 0 Button1"));
+            ServerDown(false);
             screen = Do("tap rlRecyclerView 0 Button1");
             Assert.Contains("toast: Approve Berhasil", screen);
             Assert.DoesNotContain("pending@cyvonor.example", screen);
