@@ -61,30 +61,37 @@ namespace CyvoNor
                     password = CryptorHelper.GetMd5Hash(md5Hash, txtPassword.Text);
                 }
 
-                using (HttpClient client = new HttpClient())
+                try
                 {
-                    var inputData = new SignUpVM
+                    using (HttpClient client = new HttpClient())
                     {
-                        email = CryptorHelper.Encrypt(txtEmail.Text, CryptorHelper.key, true),
-                        password = password,
-                        FcmToken = FirebaseInstanceId.Instance.Token
-                    };
-                    var content = new StringContent(JsonConvert.SerializeObject(inputData), Encoding.UTF8, "application/json");
-                    HttpResponseMessage response = await client.PostAsync("http://api.example/api/Data/Login", content);
-                    response.EnsureSuccessStatusCode();
+                        var inputData = new SignUpVM
+                        {
+                            email = CryptorHelper.Encrypt(txtEmail.Text, CryptorHelper.key, true),
+                            password = password,
+                            FcmToken = FirebaseInstanceId.Instance.Token
+                        };
+                        var content = new StringContent(JsonConvert.SerializeObject(inputData), Encoding.UTF8, "application/json");
+                        HttpResponseMessage response = await client.PostAsync("http://api.example/api/Data/Login", content);
+                        response.EnsureSuccessStatusCode();
 
-                    var user = JsonConvert.DeserializeObject<SignUpVM>(await response.Content.ReadAsStringAsync());
-                    if (user.exception_Message != null)
-                    {
-                        Toast.MakeText(this, user.exception_Message, ToastLength.Long).Show();
-                        return;
+                        var user = JsonConvert.DeserializeObject<SignUpVM>(await response.Content.ReadAsStringAsync());
+                        if (user.exception_Message != null)
+                        {
+                            Toast.MakeText(this, user.exception_Message, ToastLength.Long).Show();
+                            return;
+                        }
+
+                        ap.saveAccessKey(user.group_id);
+                        ap.saveName(CryptorHelper.Decrypt(user.employee_name, CryptorHelper.key, true));
+                        ap.saveEmail(txtEmail.Text);
+                        StartActivity(new Intent(this, user.is_newpassword ? typeof(ChangePasswordActivity) : typeof(HomeActivity)));
+                        Finish();
                     }
-
-                    ap.saveAccessKey(user.group_id);
-                    ap.saveName(CryptorHelper.Decrypt(user.employee_name, CryptorHelper.key, true));
-                    ap.saveEmail(txtEmail.Text);
-                    StartActivity(new Intent(this, user.is_newpassword ? typeof(ChangePasswordActivity) : typeof(HomeActivity)));
-                    Finish();
+                }
+                catch (Exception ex)
+                {
+                    Toast.MakeText(this, ex.Message, ToastLength.Long).Show();
                 }
             };
         }

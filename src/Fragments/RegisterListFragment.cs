@@ -88,6 +88,10 @@ namespace CyvoNor.Fragments
         void Work_RunWorkerCompleted(object sender, RunWorkerCompletedEventArgs e)
         {
             mSwipeRefreshLayout.Refreshing = false;
+            if (e.Error != null)
+            {
+                Toast.MakeText(Activity, e.Error.Message, ToastLength.Long).Show();
+            }
             if (CheckNetworkConnection.isConnectedToInternet())
             {
                 mRecyclerView.GetAdapter().NotifyDataSetChanged();

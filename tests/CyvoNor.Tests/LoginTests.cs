@@ -37,6 +37,10 @@ namespace CyvoNor.Tests
             Assert.Contains("== LoginActivity", screen);
             Assert.Equal("", Preferences.getAccessKey());
 
+            ServerDown(true);
+            Assert.Contains("toast: ", LogIn("reporter@cyvonor.example", "rep123"));
+            ServerDown(false);
+
             screen = LogIn("pending@cyvonor.example", "pend123");
             Assert.Contains("toast: ", screen);
             Assert.Contains("== LoginActivity", screen);
