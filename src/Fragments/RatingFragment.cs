@@ -90,50 +90,12 @@ namespace CyvoNor.Fragments
                 if (ap.getAccessKey() == "GRP-OI5ded59d983e20ad4" || ap.getAccessKey() == "GRP-A11e70e7cfc09d92a")
                 {
                     //User Load more content
-                    scrollListener.LoadMoreEvent += async (sender, e2) =>
-                    {
-                        if (loading || end) return;
-                        loading = true;
-                        page++;
-
-                        try
-                        {
-                            var more = await AddUserRatingData();
-                            end = more.Count == 0;
-                            mRatingData.AddRange(more);
-                            mRatingAdapter.NotifyDataSetChanged();
-                        }
-                        catch (System.Exception ex)
-                        {
-                            page--;
-                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
-                        }
-                        loading = false;
-                    };
+                    scrollListener.LoadMoreEvent += (sender, e2) => LoadMore(AddUserRatingData);
                 }
                 else
                 {
                     //Admin Load more content
-                    scrollListener.LoadMoreEvent += async (sender, e2) =>
-                    {
-                        if (loading || end) return;
-                        loading = true;
-                        page++;
-
-                        try
-                        {
-                            var more = await AddRatingData();
-                            end = more.Count == 0;
-                            mRatingData.AddRange(more);
-                            mRatingAdapter.NotifyDataSetChanged();
-                        }
-                        catch (System.Exception ex)
-                        {
-                            page--;
-                            Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
-                        }
-                        loading = false;
-                    };
+                    scrollListener.LoadMoreEvent += (sender, e2) => LoadMore(AddRatingData);
                 }
 
                 return view;
@@ -145,6 +107,28 @@ namespace CyvoNor.Fragments
 
             }
 
+        }
+
+        //one page at a time, and none after an empty page; a page that failed is asked for again
+        async void LoadMore(Func<Task<List<RatingVM>>> load)
+        {
+            if (loading || end) return;
+            loading = true;
+            page++;
+
+            try
+            {
+                var more = await load();
+                end = more.Count == 0;
+                mRatingData.AddRange(more);
+                mRatingAdapter.NotifyDataSetChanged();
+            }
+            catch (System.Exception ex)
+            {
+                page--;
+                Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
+            }
+            loading = false;
         }
 
         void OnRatingItemClick(object sender, int position)
